@@ -1,0 +1,22 @@
+using UnityEngine;
+
+[AddComponentMenu("Warden/Trap/Rotating Platform")] 
+public class RotatingPlatform : Trap {
+
+	public float rotationAmount;
+	public float targetRotation;
+
+	/// <summary>
+	/// Each call rotates by rotationAmount relative to the current rotation, so repeated
+	/// activations add up.
+	/// </summary>
+	public override void Activate (){
+		targetRotation = rotationAmount;
+		transform.Rotate(Vector3.up, targetRotation);
+	}
+
+	public override void Deactivate (){
+		targetRotation = -rotationAmount;
+		transform.Rotate(Vector3.up, targetRotation);
+	}
+}

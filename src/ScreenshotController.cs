@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ScreenshotController : MonoBehaviour
+{
+	void Start ()
+	{
+	}
+
+	void Update ()
+	{
+	}
+}

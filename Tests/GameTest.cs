@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the engine stand-in afresh, with its data folder in a new temporary folder, and fails
+/// when the game's code threw inside an engine call.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+	protected GameTest()
+	{
+		Engine.dataPath = dataPath;
+		Engine.logToConsole = false;
+		Engine.buildScenes.Clear();
+		Engine.sceneBuilder = null;
+		Engine.Reset();
+	}
+
+	public void Dispose()
+	{
+		if (Directory.Exists(dataPath))
+			Directory.Delete(dataPath, true);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	/// <summary>A new object holding the component, as a scene holds it, under a parent if given.</summary>
+	protected static T Make<T>(string name, Transform parent = null) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+			go.transform.SetParent(parent, false);
+		return go.AddComponent<T>();
+	}
+}

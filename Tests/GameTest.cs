@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable
 		Engine.buildScenes.Clear();
 		Engine.sceneBuilder = null;
 		Engine.Reset();
+		Rewired.HostInput.Reset();
 	}
 
 	public void Dispose()

@@ -75,4 +75,35 @@ public class SpawnTests : GameTest
 		Assert.Equal(Vector3.one, bush.localScale);
 		Assert.True(prop == null);
 	}
+
+	[Fact]
+	public void ClickSpawnsTheEffectWhereTheMouseRayHits()
+	{
+		Camera cam = Make<Camera>("Main");
+		cam.tag = "MainCamera";
+		BoxCollider ground = Make<BoxCollider>("Ground");
+		ground.transform.position = new Vector3(0f, 0f, 10f);
+		VFXTestInstantiator tester = Make<VFXTestInstantiator>("Tester");
+		tester.effect = new GameObject("Puff");
+		Engine.Run(1);
+
+		Engine.ClickMouse(0, new Vector3(Engine.screenWidth / 2f, Engine.screenHeight / 2f, 0f));
+		Engine.Run(1);
+
+		GameObject puff = GameObject.Find("Puff(Clone)");
+		Assert.NotNull(puff);
+		Assert.Equal(9.5f, puff.transform.position.z, 3);
+	}
+
+	[Fact]
+	public void BrokenWeaponPiecesFlyUpward()
+	{
+		BrokenWeapon broken = Make<BrokenWeapon>("Broken");
+		Rigidbody shard = Make<Rigidbody>("Shard", broken.transform);
+		shard.useGravity = false;
+
+		Engine.Run(1);
+
+		Assert.True(shard.velocity.y > 0f);
+	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CKUnityCaching;
 
 [AddComponentMenu("Warden/Trap/Mecanim Trap")] 
 public class MecanimTrap : Trap {

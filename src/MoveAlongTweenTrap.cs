@@ -1,5 +1,4 @@
 using UnityEngine;
-using CKUnityCaching;
 
 [AddComponentMenu("Warden/Trap/Move Along Tween Trap")] 
 public class MoveAlongTweenTrap : Trap {

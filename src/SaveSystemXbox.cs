@@ -2,7 +2,6 @@ using System.Text;
 using FullSerializer;
 using System.Collections.Generic;
 using UnityEngine;
-using XboxCtrlrInput;
 
 public class SaveSystemXbox : SaveSystem {
     private static readonly fsSerializer serializer = new fsSerializer ();

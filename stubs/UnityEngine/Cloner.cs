@@ -75,6 +75,34 @@ namespace UnityEngine
 			return clone;
 		}
 
+		/// <summary>
+		/// Gives a new component's serialized fields the values Unity's serializer gives them, never null:
+		/// "" for strings, empty arrays, lists and curves, and new instances of serializable classes.
+		/// </summary>
+		internal static void FillDefaults(object target, int depth = 0)
+		{
+			for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo field in t.GetFields(Declared))
+				{
+					if (field.IsNotSerialized || field.IsInitOnly || field.IsLiteral || field.GetValue(target) != null)
+						continue;
+					Type type = field.FieldType;
+					if (!(field.IsPublic || field.IsDefined(typeof(SerializeField), true)) || !Serializable(type) || typeof(Object).IsAssignableFrom(type))
+						continue;
+					if (type == typeof(string))
+						field.SetValue(target, "");
+					else if (type.IsArray)
+						field.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+					else if (type == typeof(AnimationCurve) || (type.IsClass && depth < MaxDepth && type.GetConstructor(Type.EmptyTypes) != null))
+					{
+						object value = Activator.CreateInstance(type);
+						field.SetValue(target, value);
+						if (!(value is AnimationCurve) && !(value is IList))
+							FillDefaults(value, depth + 1);
+					}
+				}
+		}
+
 		/// <summary>Copies the fields Unity would serialize from one object to another.</summary>
 		static void CopyFields(object from, object to, Dictionary<object, object> map, int depth = 0)
 		{
@@ -113,7 +141,7 @@ namespace UnityEngine
 			if (value is Object)
 				return map.TryGetValue(value, out mapped) ? mapped : value;
 			Type type = value.GetType();
-			if (type.IsPrimitive || type.IsEnum || value is string || type.Assembly == typeof(Object).Assembly)
+			if (type.IsPrimitive || type.IsEnum || value is string || (!type.IsArray && type.Assembly == typeof(Object).Assembly))
 				return value;
 			if (depth >= MaxDepth)
 				return null;

@@ -117,6 +117,12 @@ namespace UnityEngine
 			quitRequested = false;
 			openedUrls.Clear();
 			PlayerPrefs.Reload();
+			EventSystems.EventSystem.ResetState();
+			RenderSettings.ResetState();
+			QualitySettings.ResetState();
+			Screen.ResetState();
+			RenderTexture.ResetState();
+			Physics.ResetState();
 			Resources.cache.Clear();
 			Random.InitState(0);
 		}
@@ -193,6 +199,22 @@ namespace UnityEngine
 			mouseDown.Add(button);
 		}
 
+		/// <summary>
+		/// Attaches a state machine behaviour to a state of the animator, as an animator controller holds it.
+		/// </summary>
+		public static T AddStateBehaviour<T>(Animator animator, string stateName) where T : StateMachineBehaviour
+		{
+			return animator.AddBehaviour<T>(stateName);
+		}
+
+		/// <summary>
+		/// Makes an asset a scene would refer to (a material, an audio mixer, a sprite...), by the asset type's name constructor.
+		/// </summary>
+		public static T CreateAsset<T>(string name) where T : Object
+		{
+			return (T)Activator.CreateInstance(typeof(T), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { name }, null);
+		}
+
 		/// <summary>The objects in the loaded scenes, in the order they were made.</summary>
 		public static IEnumerable<GameObject> LiveObjects()
 		{
@@ -225,8 +247,7 @@ namespace UnityEngine
 				try
 				{
 					CallAll("FixedUpdate");
-					if (fixedStepHook != null)
-						fixedStepHook();
+					Physics.Simulate();
 					StepCoroutines(true);
 				}
 				finally
@@ -238,8 +259,8 @@ namespace UnityEngine
 			CallAll("Update");
 			StepCoroutines(false);
 			RunInvokes();
-			if (lateStepHook != null)
-				lateStepHook();
+			NavMeshAgent.StepAgents();
+			Animator.StepAnimators();
 			CallAll("LateUpdate");
 			ProcessDestroys();
 
@@ -250,9 +271,6 @@ namespace UnityEngine
 				ReleaseKey(key);
 			keysTapped.Clear();
 		}
-
-		/// <summary>Work of the stand-in's other parts: each fixed step (physics), and after Update (animation).</summary>
-		internal static Action fixedStepHook, lateStepHook;
 
 		static void CallAll(string message)
 		{

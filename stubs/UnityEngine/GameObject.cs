@@ -69,6 +69,7 @@ namespace UnityEngine
 					if (required != null && GetComponent(required) == null)
 						AddComponent(required);
 			Component component = (Component)Activator.CreateInstance(type, true);
+			Cloner.FillDefaults(component);
 			AttachComponent(component);
 			Engine.ComponentAdded(component);
 			return component;

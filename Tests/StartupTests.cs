@@ -1,0 +1,16 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job 17.2: the input bootstrap run at start-up, before any scene.</summary>
+public class StartupTests : GameTest
+{
+	[Fact]
+	public void StartupMakesTheRewiredInputManager()
+	{
+		Engine.RunStartupMethods(typeof(RewiredInstantiator).Assembly);
+
+		GameObject manager = GameObject.Find("Rewired Input Manager(Clone)");
+		Assert.NotNull(manager);
+		Assert.NotNull(manager.GetComponent<Rewired.InputManager>());
+	}
+}

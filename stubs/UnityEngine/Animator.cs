@@ -209,6 +209,11 @@ namespace UnityEngine
 			return index;
 		}
 
+		public float GetLayerWeight(int layerIndex)
+		{
+			return layerIndex >= 0 ? LayerAt(layerIndex).weight : 0f;
+		}
+
 		public void SetLayerWeight(int layerIndex, float weight)
 		{
 			if (layerIndex >= 0)

@@ -5,6 +5,13 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
+	/// <summary>Whether SendMessage logs an error when no method receives it.</summary>
+	public enum SendMessageOptions
+	{
+		RequireReceiver = 0,
+		DontRequireReceiver = 1
+	}
+
 	/// <summary>
 	/// An object in a scene: a Transform and the components added to it.
 	/// </summary>
@@ -155,7 +162,18 @@ namespace UnityEngine
 		/// </summary>
 		public void SendMessage(string methodName)
 		{
-			if (!Messages.Send(this, methodName, null))
+			SendMessage(methodName, SendMessageOptions.RequireReceiver);
+		}
+
+		public void SendMessage(string methodName, SendMessageOptions options)
+		{
+			SendMessage(methodName, null, options);
+		}
+
+		/// <summary>Calls the named method, handing on the value to a method that takes one.</summary>
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			if (!Messages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 		#endregion

@@ -1,0 +1,14 @@
+/// <summary>
+/// Physics layer numbers the weapons test and set. They agree with the layer table (LayerMask): the level's
+/// geometry is on Level/LevelGeom and the player on Entities/Player.
+/// </summary>
+public enum WardenLayers
+{
+	Collectible = 8,
+	Player = 9,
+	LevelStatic = 10,
+	Enemy = 11,
+	WeaponCollide = 12,
+	EnemyBlock = 13,
+	EnemyWeapon = 14
+}

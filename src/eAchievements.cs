@@ -1,0 +1,6 @@
+/// <summary>
+/// Achievement ids, unlocked through CheevoManager.UnlockAchievement.
+/// </summary>
+public enum eAchievements
+{
+}

@@ -16,7 +16,7 @@ public class Buoyancy :  SuperBehaviour
 		// Applies no force while the game is paused with timeScale at zero.
 		if(transform.position.y < waterLevel + 1f && Time.timeScale > float.Epsilon)
 		{
-			rb.AddForce(rb.mass * Physics.gravity * (transform.position.y - 1f * Random.Range (0.8f, 1.2f)));
+			rb.AddForce(rb.mass * Physics.gravity * (transform.position.y - waterLevel - 1f * Random.Range (0.8f, 1.2f)));
 		}
 	}
 }

@@ -28,9 +28,8 @@ public class DeParentTrap : Trap
                     overrideObject.SetParent(overrideObject.parent.parent);
 
 
-                // Destroy is passed the Transform component, not its GameObject.
                 if (deleteParent)
-                    Destroy(parent);
+                    Destroy(parent.gameObject);
             }
             else
             {
@@ -50,7 +49,7 @@ public class DeParentTrap : Trap
 
 
                 if (deleteParent)
-                    Destroy(parent);
+                    Destroy(parent.gameObject);
             }
             else
             {

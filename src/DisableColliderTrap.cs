@@ -13,13 +13,13 @@ public class DisableColliderTrap : Trap
     }
 
     /// <summary>
-    /// Deactivate also disables the colliders, so neither call turns them back on.
+    /// Deactivate turns the colliders back on.
     /// </summary>
     public override void Deactivate()
     {
         foreach (Collider col in colliders)
         {
-            col.enabled = false;
+            col.enabled = true;
         }
 
     }

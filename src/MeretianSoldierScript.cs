@@ -75,7 +75,7 @@ public class MeretianSoldierScript : EnemyScript {
 		// base.ChaseUpdate may change the state, so the charge check only runs while still
 		// chasing.
 		if (state != States.chase) { return; }
-		if (target && stats.mood == Moods.offensive && AngleToTarget() < 10 && DistanceToTarget() > visionRange / 2) { Charge(); }
+		if (target && stats.mood == Moods.aggressive && AngleToTarget() < 10 && DistanceToTarget() > visionRange / 2) { Charge(); }
 	}
 
 	protected override void AttackEnd() {

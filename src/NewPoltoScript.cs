@@ -81,8 +81,8 @@ public class NewPoltoScript : EnemyScript {
 		// Medium archetypes charge from far away. Light ones pounce only when both straight-line
 		// and path distance fall between 50% and 60% of vision range and the target is within 15
 		// degrees.
-		if (archetype == PoltoArchetypes.medium && stats.mood == Moods.offensive && AngleToTarget() < 10 && DistanceToTarget() > visionRange / 2 && nav.remainingDistance > visionRange / 2) { Charge(); }
-		else if (archetype == PoltoArchetypes.light && stats.mood == Moods.offensive && DistanceToTarget() > visionRange * 0.5f && DistanceToTarget() < visionRange * 0.6f && //Between MEDIUM and FAR away...
+		if (archetype == PoltoArchetypes.medium && stats.mood == Moods.aggressive && AngleToTarget() < 10 && DistanceToTarget() > visionRange / 2 && nav.remainingDistance > visionRange / 2) { Charge(); }
+		else if (archetype == PoltoArchetypes.light && stats.mood == Moods.aggressive && DistanceToTarget() > visionRange * 0.5f && DistanceToTarget() < visionRange * 0.6f && //Between MEDIUM and FAR away...
 				nav.remainingDistance > visionRange * 0.5f && nav.remainingDistance < visionRange * 0.6f &&                                                               //Same as far!!
 				AngleToTarget() < 15) { Pounce(); } // So close! Pounce!
 	}

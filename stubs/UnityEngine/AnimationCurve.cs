@@ -15,7 +15,7 @@ namespace UnityEngine
 		readonly List<float> m_Values = new List<float>();
 
 		/// <summary>Adds a key, keeping the keys sorted by time.</summary>
-		internal void AddKey(float time, float value)
+		public void AddKey(float time, float value)
 		{
 			int index = m_Times.Count;
 			while (index > 0 && m_Times[index - 1] > time)

@@ -80,10 +80,16 @@ namespace UnityEngine
 
 		#region Host controls
 		/// <summary>
-		/// Drops every object, scene, timer and input state, and starts over in one empty scene.
+		/// Drops every object (as destroyed, without messages), scene, timer and input state, and starts over in one empty scene.
 		/// </summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in objects)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components)
+					c.destroyed = true;
+			}
 			objects.Clear();
 			roots.Clear();
 			behaviours.Clear();
@@ -140,6 +146,23 @@ namespace UnityEngine
 			finally
 			{
 				EndBuild();
+			}
+		}
+
+		/// <summary>
+		/// Builds a prefab: the objects made inside stay outside every scene and get no messages; Instantiate clones them.
+		/// </summary>
+		public static T BuildAsset<T>(Func<T> build)
+		{
+			bool was = buildingAsset;
+			buildingAsset = true;
+			try
+			{
+				return build();
+			}
+			finally
+			{
+				buildingAsset = was;
 			}
 		}
 

@@ -88,7 +88,7 @@ namespace UnityEngine
 			components.Add(component);
 		}
 
-		internal Component GetComponent(Type type)
+		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components)
 				if (type.IsInstanceOfType(c))

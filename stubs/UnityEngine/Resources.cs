@@ -66,8 +66,19 @@ namespace UnityEngine
 			return root;
 		}
 
+		/// <summary>The player's script assemblies, loaded if need be, with those already loaded.</summary>
 		static Type FindType(string name)
 		{
+			foreach (string scripts in new[] { "Assembly-CSharp", "Assembly-CSharp-firstpass" })
+			{
+				try
+				{
+					System.Reflection.Assembly.Load(scripts);
+				}
+				catch (System.IO.IOException)
+				{
+				}
+			}
 			foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
 				foreach (Type type in SafeTypes(assembly))
 					if ((type.FullName == name || type.Name == name) && typeof(Component).IsAssignableFrom(type))

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,6 +22,8 @@ public abstract class GameTest : IDisposable
 		Engine.sceneBuilder = null;
 		Engine.Reset();
 		Rewired.HostInput.Reset();
+		Player.ResetStats();
+		Player.loadSave = false;
 	}
 
 	public void Dispose()
@@ -28,6 +31,16 @@ public abstract class GameTest : IDisposable
 		if (Directory.Exists(dataPath))
 			Directory.Delete(dataPath, true);
 		Assert.Empty(Engine.exceptions);
+	}
+
+	/// <summary>
+	/// Loads a scene as the program does (the host's scene list builds what it holds) and runs its first frame.
+	/// </summary>
+	protected static void LoadScene(string name)
+	{
+		Scenes.Register();
+		SceneManager.LoadScene(name);
+		Engine.Run(1);
 	}
 
 	/// <summary>A new object holding the component, as a scene holds it, under a parent if given.</summary>

@@ -36,6 +36,7 @@ public static class LevelScene
 		Transform point = Make.Object(Make.Object(rig.transform, "CamOffset").transform, "CamPoint").transform;
 		GameObject cam = Make.Object(point, "Camera", typeof(Camera), typeof(DepthOfField), typeof(Antialiasing), typeof(SENaturalBloomAndDirtyLens), typeof(Grayscale), typeof(PlayerHurtGreyFlash));
 		cam.tag = "MainCamera";
+		cam.GetComponent<PlayerHurtGreyFlash>().greyscaleCurve = Make.Curve(0f, 0f, 0.55f, 1f, 1.1f, 0f);
 		Make.Object(rig.transform, "DofFocus");
 		rig.AddComponent<CamRig>().globalMixer = Assets.mixer;
 	}
@@ -53,13 +54,15 @@ public static class LevelScene
 		}
 		Make.Object(weapons, "Glow");
 		Make.Object(hud, "BloodPanel", typeof(Animator));
-		Make.Object<Text>(Make.Object(hud, "LoadingPanel").transform, "Text");
+		GameObject loading = Make.Object(hud, "LoadingPanel");
+		Make.Object<Text>(loading.transform, "Text");
+		loading.SetActive(false);
 		Transform pause = Make.Object(hud, "PauseMenu", typeof(PauseMenuManager)).transform;
 		MainMenuScene.Options(pause, false);
 		Make.Object(hud, "Letterbox");
 		Make.Object(hud, "Dialogue", typeof(DialogueDisplay));
 		Make.Object(hud, "Curtain", typeof(Curtain), typeof(Image));
 		Make.Object(hud, "GUISounds", typeof(SoapboxManager));
-		hud.gameObject.AddComponent<UGUIManager>();
+		hud.gameObject.AddComponent<UGUIManager>().loadingString = Engine.CreateAsset<TextAsset>("LoadingString", "<String EN=\"Loading\"/>");
 	}
 }

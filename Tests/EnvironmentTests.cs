@@ -236,8 +236,6 @@ public class EnvironmentTests : GameTest
 	[Fact]
 	public void BodyRisesToTheZoneSurfaceAndSplashesButNotInOtherTriggers()
 	{
-		ParticleSystem splash = SolriVia.SparklerManager.Emit("WaterSplash", Vector3.zero).GetComponent<ParticleSystem>();
-		int splashes = splash.emitted;
 		BuoyancyV2 cork = null, stone = null;
 		Engine.Build(() =>
 		{
@@ -254,11 +252,12 @@ public class EnvironmentTests : GameTest
 			stone.transform.position = new Vector3(50f, -4f, 0f);
 		});
 
-		Engine.RunFor(12f);
+		Engine.RunFor(2f);
+		Assert.True(Engine.LiveObjects().Count(o => o.name == "WaterSplash") > 1);
+		Engine.RunFor(10f);
 
 		Assert.InRange(cork.transform.position.y, -1f, 0.5f);
 		Assert.True(stone.transform.position.y < -20f);
-		Assert.True(splash.emitted > splashes + 1);
 	}
 
 	[Fact]

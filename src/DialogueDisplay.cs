@@ -97,12 +97,11 @@ public class DialogueDisplay : MonoBehaviour
 		typewriterFinished = false;
 		if (Voices.soapbox && voice != "")
 			Voices.soapbox.Play(voice);
-		for (int shown = 0; shown <= line.Length; shown++)
+		for (int shown = 0; shown < line.Length && !rushTypewriter; shown++)
 		{
 			shownLine = line.Substring(0, shown);
-			if (rushTypewriter)
-				break;
-			yield return new WaitForSeconds(typewriterPause);
+			for (float wait = 0f; wait < typewriterPause && !rushTypewriter; wait += Time.deltaTime)
+				yield return null;
 		}
 		shownLine = line;
 		rushTypewriter = false;

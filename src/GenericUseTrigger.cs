@@ -24,6 +24,7 @@ public class GenericUseTrigger : TrapTrigger
 	void OnEnable()
 	{
 		triggers.Add(this);
+		Refresh();
 	}
 
 	void OnDisable()
@@ -48,17 +49,20 @@ public class GenericUseTrigger : TrapTrigger
 	/// <summary>Switches each trigger's collider on or off for the player's current form.</summary>
 	public static void RefreshWorksForWardens()
 	{
+		foreach (GenericUseTrigger trigger in triggers)
+			trigger.Refresh();
+	}
+
+	/// <summary>Switches this trigger's collider on or off for the player's current form.</summary>
+	void Refresh()
+	{
 		if (!Player.instance)
 			return;
-		string form = Player.instance.wardenForm.ToString();
-		foreach (GenericUseTrigger trigger in triggers)
-		{
-			bool works = trigger.worksForWardens.Contains("Any") || trigger.worksForWardens.Contains(form);
-			foreach (Collider collider in trigger.GetComponents<Collider>())
-				if (collider.isTrigger)
-					collider.enabled = works;
-			if (!works)
-				trigger.Release();
-		}
+		bool works = worksForWardens.Contains("Any") || worksForWardens.Contains(Player.instance.wardenForm.ToString());
+		foreach (Collider collider in GetComponents<Collider>())
+			if (collider.isTrigger)
+				collider.enabled = works;
+		if (!works)
+			Release();
 	}
 }

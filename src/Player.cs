@@ -3643,7 +3643,7 @@ public class Player : WEntity, IAnimPausable, IHurtable
 
 		sound.Stop ("FireThrust");
 		useGravity = true;
-		isExternallyControlled = true;
+		isExternallyControlled = false;
 		targetable = true;
 		JumpInit (true, false);
 

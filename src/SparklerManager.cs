@@ -4,12 +4,16 @@ using UnityEngine;
 namespace SolriVia
 {
 	/// <summary>
-	/// The game's particle effects by name. Each name has one emitter (a placeholder object with a ParticleSystem),
-	/// moved to where the effect is wanted and made to emit there.
+	/// The game's particle effects by name. Each Emit makes the named effect (a placeholder object with a
+	/// ParticleSystem) where it is wanted; effects of a name are kept together so Stop can stop them all, and each is
+	/// gone after its life.
 	/// </summary>
 	public static class SparklerManager
 	{
-		static readonly Dictionary<string, GameObject> emitters = new Dictionary<string, GameObject>();
+		/// <summary>Seconds an emitted effect lasts.</summary>
+		const float life = 10f;
+
+		static readonly Dictionary<string, List<GameObject>> effects = new Dictionary<string, List<GameObject>>();
 
 		public static GameObject Emit(string name, Vector3 position)
 		{
@@ -34,31 +38,31 @@ namespace SolriVia
 
 		static GameObject Emit(string name, Vector3 position, Quaternion rotation, int count)
 		{
-			GameObject emitter;
-			if (!emitters.TryGetValue(name, out emitter) || !emitter)
-			{
-				emitter = new GameObject(name);
-				emitter.AddComponent<ParticleSystem>();
-				emitters[name] = emitter;
-			}
-			emitter.transform.position = position;
-			emitter.transform.rotation = rotation;
-			ParticleSystem particles = emitter.GetComponent<ParticleSystem>();
-			ParticleSystem.EmissionModule emission = particles.emission;
-			emission.enabled = true;
-			particles.Emit(count);
-			return emitter;
+			GameObject effect = new GameObject(name);
+			effect.transform.position = position;
+			effect.transform.rotation = rotation;
+			effect.AddComponent<ParticleSystem>().Emit(count);
+			Object.Destroy(effect, life);
+			List<GameObject> named;
+			if (!effects.TryGetValue(name, out named))
+				effects[name] = named = new List<GameObject>();
+			named.RemoveAll(e => !e);
+			named.Add(effect);
+			return effect;
 		}
 
-		/// <summary>Stops the named effect emitting.</summary>
+		/// <summary>Stops every effect of the name emitting.</summary>
 		public static void Stop(string name)
 		{
-			GameObject emitter;
-			if (emitters.TryGetValue(name, out emitter) && emitter)
-			{
-				ParticleSystem.EmissionModule emission = emitter.GetComponent<ParticleSystem>().emission;
-				emission.enabled = false;
-			}
+			List<GameObject> named;
+			if (!effects.TryGetValue(name, out named))
+				return;
+			foreach (GameObject effect in named)
+				if (effect)
+				{
+					ParticleSystem.EmissionModule emission = effect.GetComponent<ParticleSystem>().emission;
+					emission.enabled = false;
+				}
 		}
 	}
 }

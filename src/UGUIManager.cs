@@ -41,6 +41,12 @@ public class UGUIManager : MonoBehaviour
 		weapons = new WeaponsPanel("GameGUI/Weapons", transform);
 	}
 
+	/// <summary>The pause menu starts closed, once its options have started and applied what was saved.</summary>
+	void Start()
+	{
+		menu.InstantHide();
+	}
+
 	#region Panels
 	/// <summary>
 	/// A part of the HUD: the object at the path under the parent (or from a root, with no parent), shown and hidden.

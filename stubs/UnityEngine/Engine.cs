@@ -231,11 +231,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Makes an asset a scene would refer to (a material, an audio mixer, a sprite...), by the asset type's name constructor.
+		/// Makes an asset a scene would refer to (a material, an audio mixer, a sprite, a text...), by the asset type's
+		/// own constructor: its name, and for a TextAsset its text.
 		/// </summary>
-		public static T CreateAsset<T>(string name) where T : Object
+		public static T CreateAsset<T>(params object[] args) where T : Object
 		{
-			return (T)Activator.CreateInstance(typeof(T), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { name }, null);
+			return (T)Activator.CreateInstance(typeof(T), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, args, null);
 		}
 
 		/// <summary>The objects in the loaded scenes, in the order they were made.</summary>

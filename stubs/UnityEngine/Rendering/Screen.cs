@@ -16,14 +16,16 @@ namespace UnityEngine
 			get { return new Resolution(Engine.screenWidth, Engine.screenHeight, refreshRate); }
 		}
 
-		/// <summary>A new array of the sizes offered, smallest first, at 60 Hz.</summary>
+		static readonly int[] rates = { 60, 120, 144, 165, 240 };
+
+		/// <summary>A new array of the modes offered: each size, smallest first, at each refresh rate.</summary>
 		public static Resolution[] resolutions
 		{
 			get
 			{
-				Resolution[] all = new Resolution[sizes.GetLength(0)];
+				Resolution[] all = new Resolution[sizes.GetLength(0) * rates.Length];
 				for (int i = 0; i < all.Length; i++)
-					all[i] = new Resolution(sizes[i, 0], sizes[i, 1], 60);
+					all[i] = new Resolution(sizes[i / rates.Length, 0], sizes[i / rates.Length, 1], rates[i % rates.Length]);
 				return all;
 			}
 		}

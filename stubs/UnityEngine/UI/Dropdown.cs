@@ -1,6 +1,8 @@
-// Stand-in for Unity's UnityEngine.UI.Dropdown: the option list and chosen index are kept; nothing drawn.
+// Stand-in for Unity's UnityEngine.UI.Dropdown: the option list and chosen index are kept, a change of the index calls the
+// listeners the scene wired to it; nothing drawn.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
@@ -21,8 +23,14 @@ namespace UnityEngine.UI
 			}
 		}
 
+		public class DropdownEvent : UnityEvent<int>
+		{
+		}
+
 		[SerializeField] List<OptionData> m_Options = new List<OptionData>();
 		[SerializeField] int m_Value;
+
+		public DropdownEvent onValueChanged = new DropdownEvent();
 
 		public List<OptionData> options
 		{
@@ -39,8 +47,10 @@ namespace UnityEngine.UI
 			get { return m_Value; }
 			set
 			{
-				if (m_Options.Count > 0)
-					m_Value = Math.Max(0, Math.Min(value, m_Options.Count - 1));
+				if (m_Options.Count == 0 || m_Value == Math.Max(0, Math.Min(value, m_Options.Count - 1)))
+					return;
+				m_Value = Math.Max(0, Math.Min(value, m_Options.Count - 1));
+				onValueChanged.Invoke(m_Value);
 			}
 		}
 

@@ -1,4 +1,6 @@
-// Stand-in for Unity's UnityEngine.UI.Selectable, Button, Toggle and Slider: values kept, nothing drawn; a click is the host calling the handler by name.
+// Stand-in for Unity's UnityEngine.UI.Selectable, Button, Toggle and Slider: values kept, nothing drawn; a click is the host
+// calling the handler by name, and a changed value calls the listeners the scene wired to it.
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -25,30 +27,55 @@ namespace UnityEngine.UI
 	}
 
 	/// <summary>
-	/// An on/off switch. Unity's setter also calls its onValueChanged listeners; src adds none, so it only keeps the value.
+	/// An on/off switch; a change calls its onValueChanged listeners.
 	/// </summary>
 	public class Toggle : Selectable
 	{
+		public class ToggleEvent : UnityEvent<bool>
+		{
+		}
+
 		[SerializeField] bool m_IsOn;
+
+		public ToggleEvent onValueChanged = new ToggleEvent();
 
 		public bool isOn
 		{
 			get { return m_IsOn; }
-			set { m_IsOn = value; }
+			set
+			{
+				if (m_IsOn == value)
+					return;
+				m_IsOn = value;
+				onValueChanged.Invoke(value);
+			}
 		}
 	}
 
 	/// <summary>
-	/// A slider; the value is kept as set (the scene's range is unknown here, so it is not clamped).
+	/// A slider; the value is kept as set (the scene's range is unknown here, so it is not clamped), and a change
+	/// calls its onValueChanged listeners.
 	/// </summary>
 	public class Slider : Selectable
 	{
+		public class SliderEvent : UnityEvent<float>
+		{
+		}
+
 		[SerializeField] float m_Value;
+
+		public SliderEvent onValueChanged = new SliderEvent();
 
 		public float value
 		{
 			get { return m_Value; }
-			set { m_Value = value; }
+			set
+			{
+				if (m_Value == value)
+					return;
+				m_Value = value;
+				onValueChanged.Invoke(value);
+			}
 		}
 	}
 }

@@ -28,12 +28,12 @@ public static class Assets
 		}
 	}
 
-	/// <summary>The weapons' prefabs, by name.</summary>
+	/// <summary>The weapons' prefabs, named by their number and kind.</summary>
 	public static NewWeapon[] Weapons
 	{
 		get
 		{
-			return weapons ?? (weapons = Engine.BuildAsset(() => new[] { Weapon("Sword", NewWeapon.Styles.Sword), Weapon("Axe", NewWeapon.Styles.Axe), Weapon("Hammer", NewWeapon.Styles.Hammer) }));
+			return weapons ?? (weapons = Engine.BuildAsset(() => new[] { Weapon("W1-Sword", NewWeapon.Styles.Sword), Weapon("W2-Axe", NewWeapon.Styles.Axe), Weapon("W3-Hammer", NewWeapon.Styles.Hammer) }));
 		}
 	}
 
@@ -69,11 +69,15 @@ public static class Assets
 		return player;
 	}
 
-	/// <summary>A weapon pickup: its colliders, body and renderer, its glow, hand point and trail.</summary>
+	/// <summary>
+	/// A weapon pickup: its solid box, the trigger sphere the player reaches it by, its body, renderer and sounds, its
+	/// glow, hand point and trail.
+	/// </summary>
 	static NewWeapon Weapon(string name, NewWeapon.Styles style)
 	{
-		GameObject root = Make.Object(null, name, typeof(BoxCollider), typeof(SphereCollider), typeof(Rigidbody), typeof(MeshRenderer), typeof(PointOfInterest), typeof(NewWeapon));
+		GameObject root = Make.Object(null, name, typeof(BoxCollider), typeof(SphereCollider), typeof(Rigidbody), typeof(MeshRenderer), typeof(SoapboxManager), typeof(PointOfInterest), typeof(NewWeapon));
 		root.tag = "Entities/Weapon";
+		root.GetComponent<SphereCollider>().isTrigger = true;
 		Make.Object(root.transform, "ShellGlow", typeof(MeshRenderer));
 		Make.Object(root.transform, "Locator-HandPoint");
 		Make.Object(root.transform, "Trail", typeof(MeleeWeaponTrail));

@@ -317,7 +317,7 @@ public class ContinueTests : SaveTest
 		Assert.Equal(4f, Player.instance.transform.position.x, 3);
 		Assert.Equal(-6f, Player.instance.transform.position.z, 3);
 		NewWeapon[] weapons = Player.instance.GetComponentsInChildren<NewWeapon>();
-		Assert.Equal(new[] { "Axe:3", "Hammer:0" }, weapons.Select(w => NewWeapon.SanitizeWeaponName(w.name) + ":" + w.wear).OrderBy(w => w).ToArray());
+		Assert.Equal(new[] { "W2-Axe:3", "W3-Hammer:0" }, weapons.Select(w => NewWeapon.SanitizeWeaponName(w.name) + ":" + w.wear).OrderBy(w => w).ToArray());
 		Assert.False(Player.loadSave);
 	}
 

@@ -155,7 +155,7 @@ namespace UnityEngine
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 			{
-				IList copy = (IList)Activator.CreateInstance(type);
+				IList copy = (IList)Activator.CreateInstance(type, type.GetProperty("Capacity").GetValue(value, null));
 				foreach (object item in (IList)value)
 					copy.Add(Copy(item, map, depth + 1));
 				return copy;

@@ -177,7 +177,7 @@ namespace UnityEngine
 						if (body != null && !body.destroyed)
 						{
 							Vector3 move = body.Step(dt);
-							if (body.dynamic)
+							if (!body.isKinematic)
 								Resolve(body, move, colliders, bodies, contacts);
 						}
 					}
@@ -188,7 +188,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Pushes the body's solid colliders out of the solid colliders they overlap (back the way they came, or the
 		/// shallowest way when they were already inside), stopping its velocity into them. Colliders of other dynamic
-		/// bodies are touched but not pushed against.
+		/// bodies are touched but not pushed against; a body frozen by its constraints touches but is not pushed.
 		/// </summary>
 		static void Resolve(Rigidbody body, Vector3 move, List<Collider> colliders, List<Rigidbody> bodies, List<Contact> contacts)
 		{
@@ -215,7 +215,7 @@ namespace UnityEngine
 					Pair pair = new Pair(own, other);
 					if (!contacts.Exists(x => x.pair.Same(pair)))
 						contacts.Add(new Contact { pair = pair, point = point, normal = normal });
-					if (otherBody != null && otherBody.dynamic)
+					if ((otherBody != null && otherBody.dynamic) || !body.dynamic)
 						continue;
 					body.transform.position += normal * depth;
 					if (Vector3.Dot(body.velocity, normal) < 0f)

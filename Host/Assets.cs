@@ -66,6 +66,7 @@ public static class Assets
 		player.fullHairObj = Make.Object(root.transform, "FullHair");
 		player.hatHairObj = Make.Object(root.transform, "HatHair");
 		player.faceAnim = Make.Object<Animator>(root.transform, "Face");
+		player.dodgeCurve = Make.Curve(0f, 12f, 0.6f, 0f);
 		return player;
 	}
 

@@ -5,8 +5,9 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// A capsule mover, kept as a box of 2*radius by height by 2*radius around center. Move shifts the transform by the
-	/// motion, then stands it on the highest solid collider it came down onto (or stepped up onto by at most
-	/// stepOffset): that sets CollisionFlags.Below and isGrounded and sends OnControllerColliderHit.
+	/// motion, then, moving down, stands it on the highest solid collider it came down onto (or stepped up onto by at
+	/// most stepOffset): that sets CollisionFlags.Below and isGrounded and sends OnControllerColliderHit. A move with no
+	/// downward part touches nothing below, as in Unity.
 	/// </summary>
 	public class CharacterController : Collider
 	{
@@ -76,6 +77,8 @@ namespace UnityEngine
 				ground = c;
 				top = b.max.y;
 			}
+			if (motion.y >= 0f)
+				ground = null;
 			grounded = ground != null;
 			flags = grounded ? CollisionFlags.Below : CollisionFlags.None;
 			if (grounded)

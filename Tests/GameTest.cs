@@ -24,6 +24,7 @@ public abstract class GameTest : IDisposable
 		Rewired.HostInput.Reset();
 		Player.ResetStats();
 		Player.loadSave = false;
+		CamRig.gamePaused = false;
 	}
 
 	public void Dispose()

@@ -20,7 +20,7 @@ public class Dart : WardenBehaviour
         if (other.tag == "Player")
         {
             SendHurt(other.transform, damage, damageType, other.transform.position - pos, false);
-            SendKnockback(other.transform, pos - other.transform.position);
+            SendKnockback(other.transform, other.transform.position - pos);
             // After a hit on the player the dart stops colliding and falls under gravity until the
             // 4 second timer destroys it.
             col.enabled = false;

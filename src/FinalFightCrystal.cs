@@ -20,7 +20,7 @@ public class FinalFightCrystal : WardenBehaviour, IHurtable {
     int hp;
 
     /// <summary>
-    /// Shared by every crystal; Init sets it true each time.
+    /// Shared by every crystal; Init clears it and breaking the last crystal sets it.
     /// </summary>
     static bool dontRegenerate;
 
@@ -36,7 +36,7 @@ public class FinalFightCrystal : WardenBehaviour, IHurtable {
     }
 
     void Init () {
-        dontRegenerate = true;
+        dontRegenerate = false;
         completeCrystal.gameObject.SetActive (true);
         debrisCrystal.gameObject.SetActive (false);
         targetObject.gameObject.SetActive (true);

@@ -80,10 +80,14 @@ namespace UnityEngine
 
 		#region Host controls
 		/// <summary>
-		/// Drops every object (as destroyed, without messages), scene, timer and input state, and starts over in one empty scene.
+		/// Destroys every object (with OnDisable and OnDestroy, as when the program ends), drops every scene, timer and input
+		/// state, and starts over in one empty scene.
 		/// </summary>
 		public static void Reset()
 		{
+			foreach (GameObject root in roots.ToArray())
+				if (!root.destroyed)
+					DestroyNow(root);
 			foreach (GameObject go in objects)
 			{
 				go.destroyed = true;

@@ -44,6 +44,14 @@ public abstract class GameTest : IDisposable
 		Engine.Run(1);
 	}
 
+	/// <summary>Loads a level as the program does and waits out the player's entry, so the player stands.</summary>
+	protected static Player EnterLevel(string scene = "01-0-IntroSequence")
+	{
+		LoadScene(scene);
+		Engine.RunFor(3f);
+		return Player.instance;
+	}
+
 	/// <summary>A new object holding the component, as a scene holds it, under a parent if given.</summary>
 	protected static T Make<T>(string name, Transform parent = null) where T : Component
 	{

@@ -4,14 +4,6 @@ using Xunit;
 /// <summary>What the tests played in a level build on: a level loaded as the program loads it, its player walked about.</summary>
 public abstract class LevelPlayTest : GameTest
 {
-	/// <summary>Loads a level as the program does and waits out the player's entry, so the player stands.</summary>
-	protected static Player EnterLevel(string scene = "01-0-IntroSequence")
-	{
-		LoadScene(scene);
-		Engine.RunFor(3f);
-		return Player.instance;
-	}
-
 	/// <summary>Walks the player ahead (along z, as the stick pushed forward does) until past the point, then lets go till they stop.</summary>
 	protected static void WalkTo(float z)
 	{

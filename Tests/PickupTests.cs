@@ -353,14 +353,6 @@ public class PickupTests : GameTest
 		Assert.True(lantern == null);
 	}
 
-	/// <summary>Enters the first level and waits out the player's entry.</summary>
-	static Player EnterLevel()
-	{
-		LoadScene("01-0-IntroSequence");
-		Engine.RunFor(2.5f);
-		return Player.instance;
-	}
-
 	/// <summary>A pickup as a level holds it (a trigger on the collectable layer), placed where the standing player touches it.</summary>
 	static T Touching<T>(string name, Vector3 position, System.Type extra = null) where T : Component
 	{

@@ -24,14 +24,6 @@ public abstract class PlayerTest : GameTest
 		CamRig.gamePaused = false;
 	}
 
-	/// <summary>Loads a level and waits out the player's entry animation; the player then stands at the origin facing +z.</summary>
-	protected static Player EnterLevel()
-	{
-		LoadScene("01-0-IntroSequence");
-		Engine.RunFor(2.5f);
-		return Player.instance;
-	}
-
 	/// <summary>A trigger zone of the level, with its tag and layer.</summary>
 	protected static GameObject Zone(string name, string tag, int layer, Vector3 position, Vector3 size)
 	{

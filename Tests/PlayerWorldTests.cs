@@ -22,14 +22,6 @@ public class PlayerWorldTests : GameTest
 		FireFunnelPot.firePots.Clear();
 	}
 
-	/// <summary>Loads the level and waits out the player's entry.</summary>
-	static Player EnterLevel()
-	{
-		LoadScene(Level);
-		Engine.RunFor(2.6f);
-		return Player.instance;
-	}
-
 	/// <summary>Loads the next level as a level transition does, with the objects the level adds to what every level holds.</summary>
 	static void LoadNextLevel(Action<string> addToScene = null)
 	{

@@ -109,8 +109,7 @@ public class Needlenose : EnemyScript {
 	}
 
 	public override bool Hurt(int damage, DamageTypes type, Vector3 dir, bool fromPlayer = false) {
-		// fromPlayer is not passed on to the base Hurt.
-		bool result = base.Hurt(damage, type, dir);
+		bool result = base.Hurt(damage, type, dir, fromPlayer);
 		if (isDead) return result;
 
 		RollAttackCooldown();

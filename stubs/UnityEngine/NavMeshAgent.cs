@@ -47,9 +47,10 @@ namespace UnityEngine
 			set { currentVelocity = value; }
 		}
 
+		/// <summary>Where the agent is going; with no path, where it stands, as in Unity.</summary>
 		public Vector3 destination
 		{
-			get { return target; }
+			get { return hasPath ? target : transform.position; }
 			set { SetDestination(value); }
 		}
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>What the trap tests build: the player, trigger boxes, straight-line curves and a trap that counts its calls.</summary>
+/// <summary>What the trap tests build: the player, trigger boxes and a trap that counts its calls.</summary>
 public abstract class TrapTest : GameTest
 {
 	/// <summary>A player as a level holds it: on the player layer, tagged, with a CharacterController.</summary>
@@ -22,14 +22,6 @@ public abstract class TrapTest : GameTest
 		zone.gameObject.AddComponent<BoxCollider>().isTrigger = true;
 		zone.traps = traps;
 		return zone;
-	}
-
-	protected static AnimationCurve Curve(params float[] keys)
-	{
-		AnimationCurve curve = new AnimationCurve();
-		for (int i = 0; i + 1 < keys.Length; i += 2)
-			curve.AddKey(keys[i], keys[i + 1]);
-		return curve;
 	}
 
 	/// <summary>Moves the player and steps a few frames, so the physics sends its trigger messages.</summary>
@@ -334,7 +326,7 @@ public class TrapRoutingTests : TrapTest
 		lift.loweredTrans = bottom;
 		lift.raisedTrans = top;
 		lift.speedMultiplier = 2f;
-		lift.speedCurve = Curve(0f, 0f, 1f, 1f);
+		lift.speedCurve = global::Make.Curve(0f, 0f, 1f, 1f);
 		lift.trapsOnUp = new Trap[] { upTrap };
 		lift.trapsOnDown = new Trap[] { downTrap };
 		Engine.Run(1);

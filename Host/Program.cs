@@ -20,6 +20,7 @@ public static class Program
 		Engine.dataPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
 		Engine.resourcesPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
 		Engine.Reset();
+		UnityEngine.Random.InitState(Environment.TickCount);
 		Scenes.Register();
 		Engine.RunStartupMethods(typeof(Player).Assembly);
 		SceneManager.LoadScene(0);

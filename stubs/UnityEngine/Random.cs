@@ -11,7 +11,7 @@ namespace UnityEngine
 		static System.Random s_Generator = new System.Random();
 
 		/// <summary>Restarts the shared generator from the given seed.</summary>
-		internal static void InitState(int seed)
+		public static void InitState(int seed)
 		{
 			s_Generator = new System.Random(seed);
 		}

@@ -3,6 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using SolriVia;
+using TMPro;
 
 /// <summary>
 /// The objects every level scene holds, blank: the player (a placeholder the persistent player takes over), the
@@ -41,7 +42,7 @@ public static class LevelScene
 		rig.AddComponent<CamRig>().globalMixer = Assets.mixer;
 	}
 
-	/// <summary>The HUD canvas, laid out as UGUIManager finds its panels.</summary>
+	/// <summary>The HUD canvas, laid out as UGUIManager finds its panels, with the pause menu's objectives and lore page.</summary>
 	static void Hud()
 	{
 		Transform hud = Make.Object(null, "HUD", typeof(CanvasScaler)).transform;
@@ -59,10 +60,28 @@ public static class LevelScene
 		loading.SetActive(false);
 		Transform pause = Make.Object(hud, "PauseMenu", typeof(PauseMenuManager)).transform;
 		MainMenuScene.Options(pause, false);
+		Make.Object<TextMeshProUGUI>(Make.Object(pause, "Objectives", typeof(ObjectivesManager)).transform, "ObjectivesText");
+		pause.GetComponent<PauseMenuManager>().lore = LorePage();
 		Make.Object(hud, "Letterbox");
 		Make.Object(hud, "Dialogue", typeof(DialogueDisplay));
 		Make.Object(hud, "Curtain", typeof(Curtain), typeof(Image));
 		Make.Object(hud, "GUISounds", typeof(SoapboxManager));
 		hud.gameObject.AddComponent<UGUIManager>().loadingString = Engine.CreateAsset<TextAsset>("LoadingString", "<String EN=\"Loading\"/>");
+	}
+
+	/// <summary>The lore page, a root panel as LoreMenuManager finds it: the shown log's title and body, and the prefab of its list's entries.</summary>
+	static LoreMenuManager LorePage()
+	{
+		LoreMenuManager lore = Make.Object<LoreMenuManager>(Make.Object(null, "NewMenuPanel").transform, "LorePanel");
+		Transform display = Make.Object(lore.transform, "LoreDisplay").transform;
+		Make.Object<TextMeshProUGUI>(display, "Title");
+		Make.Object<TextMeshProUGUI>(display, "Body");
+		lore.loreGUIPrefab = Engine.BuildAsset(() =>
+		{
+			GUI_LoreLog entry = Make.Object<GUI_LoreLog>(null, "LoreLogEntry");
+			Make.Object<TextMeshProUGUI>(entry.transform, "Title");
+			return entry;
+		});
+		return lore;
 	}
 }

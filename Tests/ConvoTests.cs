@@ -200,12 +200,10 @@ public class ObjectivesAndLoreTests : LevelPlayTest
 	public void PauseMenuListsGlobalThenThisLevelsObjectivesStrikingOutCompletedOnes()
 	{
 		EnterLevel();
-		TextMeshProUGUI list = null;
+		TextMeshProUGUI list = UGUIManager.instance.transform.FindChild("PauseMenu/Objectives/ObjectivesText").GetComponent<TextMeshProUGUI>();
 		ObjectiveTrap[] traps = null;
 		Engine.Build(() =>
 		{
-			Transform panel = global::Make.Object<ObjectivesManager>(GameObject.Find("HUD").transform.FindChild("PauseMenu"), "Objectives").transform;
-			list = global::Make.Object<TextMeshProUGUI>(panel, "ObjectivesText");
 			traps = new[]
 			{
 				Objective(ObjectiveTrap.eObjectives.GLOBAL_UnlockGatehouse, "Add"),
@@ -224,8 +222,6 @@ public class ObjectivesAndLoreTests : LevelPlayTest
 		traps[3].Activate();
 		string popIn = PopInDisplay.lastShown;
 		Press("Pause");
-		ObjectivesManager.Refresh();
-		Press("Pause");
 
 		Assert.Equal("Objective", popIn);
 		Assert.Equal("Global Objectives:" + Entry(ObjectiveTrap.eObjectives.GLOBAL_UnlockGatehouse)
@@ -234,35 +230,51 @@ public class ObjectivesAndLoreTests : LevelPlayTest
 	}
 
 	[Fact]
-	public void CollectedLoreLogIsReadInTheLoreMenu()
+	public void CollectedLoreLogsAreListedOnThePauseMenusLorePageAndTheChosenOneRead()
 	{
 		EnterLevel();
 		LorePickup note = null;
 		GameObject hatch = new GameObject("Hatch");
-		TextMeshProUGUI title = null, body = null;
 		int secretsBefore;
 		SolriVia.CheevoManager.stats.TryGetValue(SolriVia.eStats.secretLoreLogsFound, out secretsBefore);
 		Engine.Build(() =>
 		{
-			Transform lorePanel = global::Make.Object<LoreMenuManager>(global::Make.Object(null, "NewMenuPanel").transform, "LorePanel").transform;
-			Transform display = global::Make.Object(lorePanel, "LoreDisplay").transform;
-			title = global::Make.Object<TextMeshProUGUI>(display, "Title");
-			body = global::Make.Object<TextMeshProUGUI>(display, "Body");
+			LorePickup gate = Zone<LorePickup>("GateNote", 3f, 1f);
+			gate.gameObject.layer = 8;
+			gate.xmlFile = new TextAsset("Lore_Gate", "<Log><Title EN=\"The Gate\"/><Body EN=\"Shut.\"/></Log>");
 			note = Zone<LorePickup>("LoreNote", 5f, 1f);
 			note.gameObject.layer = 8;
 			note.xmlFile = new TextAsset("Lore_Shrine", "<Log><Title EN=\"The Old Fire\"/><Body EN=\"It burned long.\\nIt burns still.\"/></Log>");
-			note.onCollectTrap = Show(hatch);
+			note.onCollectTrap = gate.onCollectTrap = Show(hatch);
 		});
 
 		WalkTo(6f);
-		LoreMenuManager.DisplayLoreLog(SaveSystem.state.loreLogs.Single());
+		Press("Pause");
+		PauseMenuManager pause = UGUIManager.instance.GetComponentInChildren<PauseMenuManager>();
+		bool pageAtPause = pause.lore.gameObject.activeSelf;
+		pause.GUI_ShowLore();
+		pause.GUI_Back();
+		pause.GUI_ShowLore();
+		Engine.Run(1);
+		GUI_LoreLog[] entries = pause.lore.GetComponentsInChildren<GUI_LoreLog>();
+		string[] listed = entries.Select(e => e.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
+		entries[1].GUI_ShowLog();
+		TextMeshProUGUI title = pause.lore.transform.FindChild("LoreDisplay/Title").GetComponent<TextMeshProUGUI>();
+		string body = pause.lore.transform.FindChild("LoreDisplay/Body").GetComponent<TextMeshProUGUI>().text;
+		string shown = title.text;
+		pause.GUI_ShowLore();
+		Press("Pause");
 
 		Assert.True(note == null);
 		Assert.True(hatch.activeSelf);
 		Assert.Equal("Lore", PopInDisplay.lastShown);
-		Assert.Equal(1, SolriVia.CheevoManager.stats[SolriVia.eStats.totalLoreLogsFound]);
-		Assert.Equal(secretsBefore + 1, SolriVia.CheevoManager.stats[SolriVia.eStats.secretLoreLogsFound]);
-		Assert.Equal("The Old Fire", title.text);
-		Assert.Equal("It burned long.\nIt burns still.", body.text);
+		Assert.Equal(2, SolriVia.CheevoManager.stats[SolriVia.eStats.totalLoreLogsFound]);
+		Assert.Equal(secretsBefore + 2, SolriVia.CheevoManager.stats[SolriVia.eStats.secretLoreLogsFound]);
+		Assert.False(pageAtPause);
+		Assert.Equal(new[] { "The Gate", "The Old Fire" }, listed);
+		Assert.Equal("The Old Fire", shown);
+		Assert.Equal("It burned long.\nIt burns still.", body);
+		Assert.Equal("", title.text);
+		Assert.False(pause.lore.gameObject.activeSelf);
 	}
 }

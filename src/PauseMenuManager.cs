@@ -2,13 +2,17 @@ using UnityEngine;
 
 /// <summary>
 /// The pause menu. Its OptionsManager child shows the options in it at once (no animator here): the menu's
-/// handlers open the options' panels, and Back steps out of a panel, then out of the options.
+/// handlers open the options' panels or the lore page, and Back steps out of a panel, then out of the options or
+/// the lore page, which closing the menu leaves too.
 /// </summary>
 public class PauseMenuManager : MonoBehaviour
 {
 	enum Depth { menu, options, panel }
 
 	Depth depth;
+
+	[Tooltip("The lore page the menu opens")]
+	public LoreMenuManager lore;
 
 	OptionsManager options
 	{
@@ -38,6 +42,14 @@ public class PauseMenuManager : MonoBehaviour
 		depth = Depth.options;
 	}
 
+	/// <summary>Shows the lore page, listing the lore logs found, none of them shown yet.</summary>
+	public void GUI_ShowLore()
+	{
+		lore.panel.Show();
+		lore.ClearLog();
+		GUI_LoreLog.ListAll(lore);
+	}
+
 	public void GUI_Back()
 	{
 		if (depth == Depth.panel)
@@ -45,8 +57,15 @@ public class PauseMenuManager : MonoBehaviour
 		else
 		{
 			options.ResetMenu();
+			lore.panel.Hide();
 			depth = Depth.menu;
 		}
+	}
+
+	void OnDisable()
+	{
+		if (lore)
+			lore.panel.InstantHide();
 	}
 
 	OptionsManager OpenPanel()

@@ -93,7 +93,7 @@ public class UGUIManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>The pause menu.</summary>
+	/// <summary>The pause menu, which shows the objectives as they stand when it opens.</summary>
 	public class MenuPanel : Panel
 	{
 		public MenuPanel(string path, Transform parent) : base(path, parent)
@@ -103,6 +103,7 @@ public class UGUIManager : MonoBehaviour
 		public void Open()
 		{
 			Show();
+			ObjectivesManager.Refresh();
 		}
 
 		public void Close()

@@ -65,6 +65,7 @@ public static class LevelScene
 		Make.Object(hud, "Letterbox");
 		Make.Object(hud, "Dialogue", typeof(DialogueDisplay));
 		Make.Object(hud, "Curtain", typeof(Curtain), typeof(Image));
+		Make.Object(hud, "BossHealthBar", typeof(Image), typeof(BossHealthBar));
 		Make.Object(hud, "GUISounds", typeof(SoapboxManager));
 		hud.gameObject.AddComponent<UGUIManager>().loadingString = Engine.CreateAsset<TextAsset>("LoadingString", "<String EN=\"Loading\"/>");
 	}

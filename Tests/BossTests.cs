@@ -83,6 +83,7 @@ public class BossTests : CombatLevelTest
 		Assert.Equal("Lord of the Larder", BossNameDisplay.shownSubtitle);
 		bar.Activate();
 		Assert.Same(boss, BossHealthBar.boss);
+		UnityEngine.UI.Image hpBar = GameObject.Find("BossHealthBar").GetComponent<UnityEngine.UI.Image>();
 
 		boss.SendMessage("Woken");
 		RunUntil(() => On("PotControl") == 1);
@@ -90,6 +91,7 @@ public class BossTests : CombatLevelTest
 		Hit(heart, 80);
 		Assert.Equal(0.5f, boss.hpFraction);
 		RunUntil(() => On("PotControl") == 2);
+		Assert.True(hpBar.enabled && hpBar.fillAmount == 0.5f);
 		Assert.True(On("Stage1") == 1 && On("Stage2") == 1);
 		Engine.RunFor(1.5f);
 		Hit(heart, 80);
@@ -100,6 +102,8 @@ public class BossTests : CombatLevelTest
 		bar.enableBar = false;
 		bar.Activate();
 		Assert.Null(BossHealthBar.boss);
+		Engine.Run(1);
+		Assert.False(hpBar.enabled);
 	}
 
 	/// <summary>Job 7.1: killing every eye stalk crashes the Meat Fortress for a heart window; missing it revives the stalks.</summary>

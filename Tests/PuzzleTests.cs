@@ -361,6 +361,7 @@ public class GardenPuzzleTests : LevelPlayTest
 	{
 		EnterLevel();
 		FlowerPlatform platform = null;
+		Animator bud = null;
 		Transform[] joints = new Transform[4];
 		Material shrinking = new Material("FlowerShrink");
 		Engine.Build(() =>
@@ -368,7 +369,7 @@ public class GardenPuzzleTests : LevelPlayTest
 			platform = global::Make.Object(null, "FlowerPlatform", typeof(SoapboxManager), typeof(FlowerPlatform)).GetComponent<FlowerPlatform>();
 			platform.transform.position = new Vector3(0f, 0f, 8f);
 			global::Make.Object(platform.transform, "Head", typeof(WHeadHeight)).transform.localPosition = Vector3.up * 1.5f;
-			platform.anims = new[] { global::Make.Object<Animator>(platform.transform, "Bud") };
+			bud = global::Make.Object<Animator>(platform.transform, "Bud");
 			platform.stemParent = global::Make.Object(platform.transform, "Stem");
 			for (int i = 0; i < joints.Length; i++)
 				joints[i] = global::Make.Object(platform.stemParent.transform, "Joint" + i).transform;
@@ -395,6 +396,7 @@ public class GardenPuzzleTests : LevelPlayTest
 		Engine.RunFor(2f);
 		float grown = platform.t;
 		bool standable = platform.flowerCollision.enabled;
+		float scrubbed = bud.GetCurrentAnimatorStateInfo(0).normalizedTime;
 		Vector3 flowerAt = platform.flower.position, tipAt = joints[joints.Length - 1].position;
 		Rewired.HostInput.Release("Ability");
 		Rewired.HostInput.Release("Target");
@@ -405,6 +407,8 @@ public class GardenPuzzleTests : LevelPlayTest
 		Assert.Equal(WardenForms.Medeira, Player.instance.wardenForm);
 		Assert.Same(shrinking, platform.bulbRen.material);
 		Assert.InRange(grown, 0.5f, 1.2f);
+		Assert.Equal(grown, scrubbed);
+		Assert.Equal(0f, bud.speed);
 		Assert.True(standable);
 		Assert.True(flowerAt.y > 1f && flowerAt.y < tipAt.y);
 		Assert.InRange(held, grown - 0.05f, grown + 0.2f);

@@ -54,6 +54,7 @@ public class TransitionTests : LevelPlayTest
 		});
 		AddToScene(Shrine, () => global::Make.Object(GameObject.Find("SpawnPoints").transform, "SP-Gate").transform.position = new Vector3(5f, 0f, 7f));
 		Player player = Player.instance;
+		PlayerPrefs.SetFloat("SoundVol", -12f);
 		Engine.RunFor(3f);
 		string spawnAfterArrival = Player.spawnPoint;
 
@@ -62,6 +63,7 @@ public class TransitionTests : LevelPlayTest
 		bool leaving = panel.activeSelf && !player.vulnerable && !player.targetable && Player.spawnPoint == "SP-Gate";
 		Engine.RunFor(1.2f);
 		string shown = UGUIManager.instance.loadingPanel.text.text;
+		float faded = Assets.mixer.values["SoundVol"];
 		string sceneWhileHeld = WardenSceneManager.sceneName;
 		Engine.RunFor(1f);
 
@@ -69,6 +71,8 @@ public class TransitionTests : LevelPlayTest
 		Assert.True(leaving);
 		Assert.Equal("Loading...100%", shown);
 		Assert.Equal(Intro, sceneWhileHeld);
+		Assert.Equal(-80f, faded);
+		Assert.Equal(-12f, Assets.mixer.values["SoundVol"]);
 		Assert.Equal(2.5f, exit.zoneOutTime);
 		Assert.Equal(Shrine, WardenSceneManager.sceneName);
 		Assert.Same(player, Player.instance);

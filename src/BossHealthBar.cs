@@ -1,7 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
 /// <summary>
-/// The HUD's boss health bar: it follows the targeted boss until deactivated.
+/// The HUD's boss health bar: its Image shows while a boss (or an enemy) is targeted, filled to the target's health,
+/// and hides when deactivated.
 /// </summary>
-public static class BossHealthBar
+public class BossHealthBar : MonoBehaviour
 {
 	internal static WEntity boss;
 
@@ -13,5 +17,13 @@ public static class BossHealthBar
 	public static void Deactivate()
 	{
 		boss = null;
+	}
+
+	void Update()
+	{
+		Image bar = GetComponent<Image>();
+		bar.enabled = boss;
+		if (boss)
+			bar.fillAmount = boss is BaseBossScript ? ((BaseBossScript)boss).hpFraction : ((EnemyScript)boss).stats.hpFraction;
 	}
 }

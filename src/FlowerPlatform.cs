@@ -36,6 +36,7 @@ public class FlowerPlatform : FlourishTarget
 
     new void Start()
     {
+        base.Start();
         // Animators are frozen and scrubbed by hand through t each frame.
         foreach (Animator anim in anims)
             anim.speed = 0f;

@@ -197,6 +197,10 @@ public class CameraTests : GameTest
 		Assert.Equal(CamRig.States.target, rig.state);
 		Assert.Equal(45f, Yaw(), 0);
 		Assert.Equal(Vector3.one, letterbox.localScale);
+		CamRig.FreezeCam();
+		Engine.Run(2);
+		Assert.Equal(CamRig.States.frozen, rig.state);
+		CamRig.UnfreezeCam();
 
 		Rewired.HostInput.Release("Target");
 		Engine.RunFor(0.5f);

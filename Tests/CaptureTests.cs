@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using SixLabors.ImageSharp;
 using UnityEngine;
 using Xunit;
@@ -26,6 +28,13 @@ public class CaptureTests : GameTest
 			Assert.Equal(320, gif.Width);
 			Assert.InRange(gif.Frames.Count, 14, 17);
 		}
+
+		Engine.Run(10);
+		WardenGifCam.BeginCapture();
+		Engine.Run(1);
+		Texture2D oldest = ((List<Texture2D>)typeof(WardenGifCam).GetField("recentFrames", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gifCam))[0];
+		Engine.RunFor(13f);
+		Assert.True(oldest == null);
 	}
 
 	[Fact]

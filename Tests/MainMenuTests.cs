@@ -97,6 +97,12 @@ public class MainMenuTests : GameTest
 
 		Menu.MainMenuBackPressed();
 		Assert.Equal("But_ContinueStory", Selected.name);
+
+		Menu.settingsPanel = null;
+		Menu.MainMenuContinueStoryPressed();
+		Rewired.HostInput.Press("Crouch");
+		Engine.Run(2);
+		Assert.True(Shown("MainMenuPanel"));
 	}
 
 	[Fact]

@@ -141,4 +141,16 @@ public class OptionsTests : GameTest
 		Assert.True(Widget<Toggle>(graphics, "lightShaftsToggle").isOn && Widget<Toggle>(graphics, "vsyncToggle").isOn);
 		Assert.Equal(2, Widget<Dropdown>(graphics, "hzDropdown").value);
 	}
+
+	[Fact]
+	public void GraphicsOptionsApplyTheVsyncToggleAndKeepAWindowSizeMissingFromTheList()
+	{
+		Engine.screenWidth = 1000;
+		LoadScene(Level);
+		GraphicsOptionsManager graphics = OpenInGame<GraphicsOptionsManager>("Graphics");
+		Assert.Equal(0, QualitySettings.vSyncCount);
+		Engine.RunFor(1f);
+		graphics.SetRefreshRate(2);
+		Assert.Equal("1000 x 1080 @ 144Hz", Screen.currentResolution.ToString());
+	}
 }

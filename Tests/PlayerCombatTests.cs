@@ -475,5 +475,6 @@ public class PlayerCombatTests : PlayerTest
 		Assert.Equal(Player.States.standing, player.state);
 		Assert.Equal(checkpointLight, AmbientLightController.lightColour);
 		Assert.Equal(Player.maxHp, Player.hp);
+		Assert.False(Anim(player).GetBool("Dead"));
 	}
 }

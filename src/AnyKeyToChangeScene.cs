@@ -22,6 +22,8 @@ public class AnyKeyToChangeScene : MonoBehaviour
 		{
 			label.text = "Loading...";
 			Invoke("LoadLevel", 1f);
+			// The load is asked for once; the Invoke still runs while disabled.
+			enabled = false;
 		}
 		else
 		{

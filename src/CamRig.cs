@@ -102,6 +102,10 @@ public class CamRig : WardenBehaviour {
 		gamePaused = false;
 	}
 
+	void OnDestroy(){
+		ReInput.ControllerDisconnectedEvent -= ControllerDisconnected;
+	}
+
 	IEnumerator MouseCheck() {
 		var activeInput = string.Empty;
 		while(true){
@@ -282,9 +286,10 @@ public class CamRig : WardenBehaviour {
 			}
 
 
-			// The rig sits between the heads, moved a third of their distance toward the target
-			// but never more than 3 units.
-			MoveRig(Player.instance.head.pos + Vector3.down * 1.6f + (Player.instance.target.head.pos - Player.instance.head.pos).normalized * Mathf.Min((Player.instance.target.head.pos - Player.instance.head.pos).magnitude/3f, 3f));
+			// The rig sits between the heads (a target with no head counts from its position), moved
+			// a third of their distance toward the target but never more than 3 units.
+			var targetHead = Player.instance.target.head ? Player.instance.target.head.pos : Player.instance.target.pos;
+			MoveRig(Player.instance.head.pos + Vector3.down * 1.6f + (targetHead - Player.instance.head.pos).normalized * Mathf.Min((targetHead - Player.instance.head.pos).magnitude/3f, 3f));
 			
 			if (camMoved){
 				
@@ -315,7 +320,10 @@ public class CamRig : WardenBehaviour {
 			yield return null;
 		}
 
-		IdleInit();
+		// A state that took over while targeting (freeze, zone, first-person) is kept.
+		if (state == States.target){
+			IdleInit();
+		}
 	}
 	
 	IEnumerator DoZoning(Transform zoneLine, int zoneDimensions, Transform zoneTarget, int zoneFOV){

@@ -147,6 +147,8 @@ public class CutsceneCameraTween : Trap
 			}
 		}
 
+		if (lookTarget) Destroy(lookTarget);
+
 		// Conclusion
 		WrapUp();
 	}

@@ -523,8 +523,9 @@ public class Player : WEntity, IAnimPausable, IHurtable
 
 	private IEnumerator RunBlinking ()
 	{
-		while (!isDead) {
-			SetFace ("Blink", 0.5f);
+		// Blinking pauses while dead and goes on after the respawn.
+		while (true) {
+			if (!isDead) SetFace ("Blink", 0.5f);
 			yield return new WaitForSeconds (Random.Range (2f, 8f));
 		}
 	}
@@ -2677,8 +2678,8 @@ public class Player : WEntity, IAnimPausable, IHurtable
 		StartCoroutine (Respawn (animName));
 
 		// Stat update!
-		CheevoManager.IncrementStat (eStats.TimesDefeatedTavian);
-		CheevoManager.IncrementStat (eStats.TimesDefeatedMedeira);
+		if (wardenForm == WardenForms.Tavian) CheevoManager.IncrementStat (eStats.TimesDefeatedTavian);
+		if (wardenForm == WardenForms.Medeira) CheevoManager.IncrementStat (eStats.TimesDefeatedMedeira);
 	}
 
 	private IEnumerator Respawn (string animName)
@@ -2700,6 +2701,8 @@ public class Player : WEntity, IAnimPausable, IHurtable
 		anim.SetBool ("Dead", false);
 		hp = maxHp;
 		SetRegenCutoff ();
+		// The idle loop ends with death, so it starts again with the new life.
+		StartCoroutine (RunIdleBehaviours ());
 		vulnerable = debugVulnerability;
 		targetable = true;
 		anim.speed = 1f;
@@ -2739,6 +2742,7 @@ public class Player : WEntity, IAnimPausable, IHurtable
 		AmbientLightController.SetStates (checkpointLightState, checkpointFogState);
 		Curtain.OpenOverTime (2f);
 		
+		anim.SetBool ("Dead", false);
 		CamRig.UndeathCam ();
 		vulnerable = debugVulnerability;
 		targetable = true;

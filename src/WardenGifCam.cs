@@ -59,6 +59,7 @@ public class WardenGifCam : MonoBehaviour {
             // Once full, the oldest frame is dropped, so the buffer holds only the last 10
             // seconds.
             if (recentFrames.Count >= recentFrames.Capacity) {
+                Destroy(recentFrames[0]);
                 recentFrames.RemoveAt(0);
             }
             recentFrames.Add(frameTex);
@@ -67,6 +68,9 @@ public class WardenGifCam : MonoBehaviour {
         }
 
         // Stopping throws away the buffered frames, so a GIF can only be written while capturing.
+        foreach (Texture2D frameTex in recentFrames) {
+            Destroy(frameTex);
+        }
         recentFrames.Clear();
     }
 

@@ -67,7 +67,7 @@ public class GameplayOptionsManager : MonoBehaviour
     // TOGGLE InvertCam FROM UI INPUT [GUI  Method]
     public void ToggleInvertVertCam(bool value)
     {
-        // Inversion changes here are applied but not written to PlayerPrefs.
+        // CamRig applies the inversion and writes it to PlayerPrefs.
         CamRig.SetVerticalInversion(value);
         if (debugThis) Debug.Log("toggling InvertCam pref to " + value);
 

@@ -116,8 +116,8 @@ public class GraphicsOptionsManager : MonoBehaviour
 
         //VSYNC
         b = (PlayerPrefs.GetInt("VsyncEnabled", 0) == 1) ? true : false;
-        // Only the toggle is set here; vSyncCount is changed only in UI_ToggleVsync.
         vsyncToggle.isOn = b;
+        QualitySettings.vSyncCount = b ? 1 : 0;
     }
     #endregion
 
@@ -150,8 +150,10 @@ public class GraphicsOptionsManager : MonoBehaviour
         if (Screen.resolutions.Length <= 0) return;
 
         // resIndex and hzIndex index Screen.resolutions and refreshRates; the resolution list
-        // comes from the same source as the dropdown.
-        Screen.SetResolution(Screen.resolutions[resIndex].width, Screen.resolutions[resIndex].height, fullscreenToggle.isOn, refreshRates[hzIndex]);
+        // comes from the same source as the dropdown. A current resolution missing from the list
+        // (resIndex -1) keeps the screen's size.
+        Resolution res = (resIndex < 0) ? Screen.currentResolution : Screen.resolutions[resIndex];
+        Screen.SetResolution(res.width, res.height, fullscreenToggle.isOn, refreshRates[hzIndex]);
     }
 
     public void ToggleFullscreen()

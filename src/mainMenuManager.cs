@@ -102,7 +102,7 @@ public class MainMenuManager : WardenBehaviour
             }
             
         }
-        else if ( settingsPanel.activeSelf || loadSavesPanel.activeSelf ) {
+        else if ( (settingsPanel && settingsPanel.activeSelf) || (loadSavesPanel && loadSavesPanel.activeSelf) ) {
             // The Crouch action works as back while a submenu is open.
             if (rewired.GetButtonDown("Crouch")) {
                 ReturnToMainMenu();
@@ -229,10 +229,10 @@ public class MainMenuManager : WardenBehaviour
 
         // Panel state is read before the panels are switched, so focus returns to the button that
         // opened the submenu.
-        if ( loadSavesPanel.activeSelf ) { // if from save files panel
+        if ( loadSavesPanel && loadSavesPanel.activeSelf ) { // if from save files panel
             newDefault = continueStoryButton.gameObject;
 
-        } else if ( settingsPanel.activeSelf ) { // if from settings panel
+        } else if ( settingsPanel && settingsPanel.activeSelf ) { // if from settings panel
             newDefault = optionsButton.gameObject;
 
         } else if ( continueStoryButton.interactable ) { // if no submenus open

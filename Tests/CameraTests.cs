@@ -443,6 +443,7 @@ public class CameraTests : GameTest
 			zone.fog = Color.red;
 			zone.influencers = braziers;
 			zone.influencersForMaxLight = 2;
+			zone.setColour = zone.setFog = true;
 		});
 		Engine.Run(1);
 		AmbientLightController.SetStates(Color.green, Color.green);
@@ -460,6 +461,10 @@ public class CameraTests : GameTest
 		Engine.RunFor(10.1f);
 		Assert.Equal(Color.white, RenderSettings.ambientLight);
 		Assert.Equal(Color.red, RenderSettings.fogColor);
+		zone.setFog = false;
+		AmbientLightController.SetFog(Color.white);
+		braziers[2].Deactivate();
+		Assert.Equal(Color.white, AmbientLightController.fogColour);
 	}
 
 	[Fact]

@@ -155,12 +155,14 @@ public class ConvoTests : LevelPlayTest
 	public void OnlyTheLastConvoEnabledInAGroupStaysLive()
 	{
 		EnterLevel();
-		ConvoTokenHandler group = null;
+		ConvoTokenHandler group = null, quiet = null;
 		Convo[] convos = new Convo[3];
 		SetObjectsActiveTrap nextTopic = null;
 		Engine.Build(() =>
 		{
 			group = global::Make.Object<ConvoTokenHandler>(null, "ShamanTalk");
+			quiet = global::Make.Object<ConvoTokenHandler>(null, "LaterTalk");
+			Talk("Later", quiet.transform, Line("Later")).gameObject.SetActive(false);
 			for (int i = 0; i < convos.Length; i++)
 				convos[i] = Talk("Topic" + i, group.transform, Line("Topic"));
 			nextTopic = global::Make.Object<SetObjectsActiveTrap>(null, "NextTopic");
@@ -172,6 +174,7 @@ public class ConvoTests : LevelPlayTest
 		nextTopic.Activate();
 		bool[] live = convos.Select(c => c.gameObject.activeSelf).ToArray();
 		group.Activate();
+		quiet.Activate();
 
 		Assert.Equal(1, liveAtLoad);
 		Assert.Equal(new[] { false, false, true }, live);
@@ -227,6 +230,9 @@ public class ObjectivesAndLoreTests : LevelPlayTest
 		Assert.Equal("Global Objectives:" + Entry(ObjectiveTrap.eObjectives.GLOBAL_UnlockGatehouse)
 			+ "\n\nLevel Objectives:" + Entry(ObjectiveTrap.eObjectives.Intro_FireShrine, true)
 			+ Entry(ObjectiveTrap.eObjectives.Intro_GetPastDog), list.text);
+		LoadScene("03-1-Town-HubWorld");
+		Assert.True(ObjectiveTrap.InLevelSet(eLevelSet.Town));
+		Assert.False(ObjectiveTrap.InLevelSet(eLevelSet.Grove));
 	}
 
 	[Fact]

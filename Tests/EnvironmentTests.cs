@@ -30,8 +30,8 @@ public class EnvironmentTests : GameTest
 		return cc;
 	}
 
-	[Fact]
-	public void PlatformCarriesTheControllerStandingOnIt()
+	[Theory, InlineData(Fixed), InlineData(0.01f)]
+	public void PlatformCarriesTheControllerStandingOnIt(float frame)
 	{
 		MovingPlatform platform = null;
 		CharacterController rider = null;
@@ -42,7 +42,7 @@ public class EnvironmentTests : GameTest
 			rider = Rider("Rider", new Vector3(0f, 1.4f, 0f));
 		});
 
-		Engine.Run(150, Fixed);
+		Engine.RunFor(3f, frame);
 
 		Assert.Equal(6f, platform.transform.position.x, 3);
 		Assert.False(platform.activated);
@@ -214,15 +214,15 @@ public class EnvironmentTests : GameTest
 		Assert.Equal(0f, sword.position.z);
 	}
 
-	[Fact]
-	public void BodyFallsInAndFloatsAtItsWaterLevelButRestsWhilePaused()
+	[Theory, InlineData(1f / 60f), InlineData(0.1f)]
+	public void BodyFallsInAndFloatsAtItsWaterLevelButRestsWhilePaused(float frame)
 	{
 		Buoyancy log = Make<Buoyancy>("Log");
 		log.waterLevel = 10f;
 		log.transform.position = new Vector3(0f, 15f, 0f);
 		Rigidbody rb = log.GetComponent<Rigidbody>();
 
-		Engine.RunFor(40f);
+		Engine.RunFor(40f, frame);
 		float floating = log.transform.position.y;
 		Time.timeScale = 0f;
 		Vector3 paused = rb.velocity;
@@ -258,6 +258,35 @@ public class EnvironmentTests : GameTest
 
 		Assert.InRange(cork.transform.position.y, -1f, 0.5f);
 		Assert.True(stone.transform.position.y < -20f);
+	}
+
+	[Fact]
+	public void GrassBendsAwayFromWhatStandsInItAndSwingsUprightWhenLeft()
+	{
+		Player player = EnterLevel();
+		Transform blades = null;
+		Rigidbody foot = null;
+		Engine.Build(() =>
+		{
+			BoxCollider grass = Make<BoxCollider>("Grass");
+			grass.isTrigger = true;
+			grass.size = new Vector3(4f, 4f, 4f);
+			grass.transform.position = player.pos + new Vector3(0f, 6f, 0f);
+			grass.gameObject.AddComponent<GrassRuffle>();
+			blades = Make<MeshRenderer>("Blades", grass.transform).transform;
+			foot = Make<BoxCollider>("Foot").gameObject.AddComponent<Rigidbody>();
+			foot.useGravity = false;
+			foot.position = grass.transform.position + new Vector3(1.6f, 0f, 0f);
+		});
+		Engine.Run(2);
+		foot.position -= new Vector3(0.8f, 0f, 0f);
+		Engine.RunFor(1f);
+		float bent = Quaternion.Angle(Quaternion.identity, blades.rotation);
+		foot.position += new Vector3(10f, 0f, 0f);
+		Engine.RunFor(0.5f);
+
+		Assert.InRange(bent, 20f, 30f);
+		Assert.Equal(0f, Quaternion.Angle(Quaternion.identity, blades.rotation), 1);
 	}
 
 	[Fact]

@@ -89,6 +89,11 @@ public class MemoryAndRiddleTests : LevelPlayTest
 		Assert.False(yes.playing);
 		Assert.Equal(new[] { 1, 1, 1 }, new[] { round.on, won.on, lost.on });
 		Assert.Equal(belches, belch.emitted);
+
+		belchy.Activate();
+		Watch(belch, pads, 1)[0].Activate();
+		Assert.Single(Watch(belch, pads, 1));
+		Assert.Equal(1, lost.on);
 	}
 
 	[Fact]
@@ -205,6 +210,9 @@ public class LeverPuzzleTests : LevelPlayTest
 			lever.speed = 2f;
 			lever.switchColour = Color.green;
 			lever.objects = new[] { block = Block("Block", 3f), unlit = Block("Unlit", -3f) };
+			StickShiftTargetObject dropped = Block("Dropped", -6f);
+			dropped.toggleKinemacy = false;
+			dropped.transform.position += Vector3.up * 3f;
 			unlit.gameObject.SetActive(false);
 			lever.zoneCam = global::Make.Object<ZoneCameraTrap>(null, "BlockCam");
 			lever.zoneCam.fov = 40;
@@ -281,6 +289,32 @@ public class LeverPuzzleTests : LevelPlayTest
 	}
 
 	[Fact]
+	public void WrappingCrankFiresItsFullTurnWhenTurnedForwardPastIt()
+	{
+		EnterLevel();
+		CrankTrigger crank = null;
+		CountingTrap turned = null;
+		Engine.Build(() =>
+		{
+			FreezePlayerTrap hold = global::Make.Object<FreezePlayerTrap>(null, "HoldCrank");
+			hold.freezeTime = -1f;
+			crank = global::Make.Object<CrankTrigger>(null, "Crank");
+			crank.transform.position = new Vector3(0f, 0f, 3f);
+			crank.mecanimControllers = new Animator[0];
+			crank.speed = 0.5f;
+			crank.wrapValue = true;
+			crank.trapOnFullTurn = turned = global::Make.Object<CountingTrap>(null, "Turned");
+			Prompt(hold, crank);
+		});
+		WalkTo(1.5f);
+
+		Work("MoveX", 2.5f);
+
+		Assert.Equal(1, turned.on);
+		Assert.InRange(crank.t, 0f, 0.3f);
+	}
+
+	[Fact]
 	public void PistonPushedHomeStaysInElseItSpringsBack()
 	{
 		Player player = EnterLevel();
@@ -348,9 +382,14 @@ public class GardenPuzzleTests : LevelPlayTest
 		int statAtTwo = CheevoManager.stats[eStats.HighestLightedBranziers];
 		braziers[2].Activate();
 		braziers[1].Deactivate();
+		braziers[0].Activate();
+		int relit = LightObject.numImportantLit;
+		braziers[2].gameObject.SetActive(false);
+		braziers[2].gameObject.SetActive(true);
 
 		Assert.Equal(3, important);
 		Assert.Equal(2, statAtTwo);
+		Assert.Equal(2, relit);
 		Assert.Equal(3, CheevoManager.stats[eStats.HighestLightedBranziers]);
 		Assert.Equal(2, LightObject.numImportantLit);
 		Assert.True(braziers[3].ppContainer.activeSelf);

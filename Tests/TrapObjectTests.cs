@@ -150,6 +150,9 @@ public class TrapObjectTests : TrapTest
 		turn.Activate();
 		turn.Deactivate();
 		ride.Activate();
+		GameObject guard = new GameObject("Guard");
+		guard.transform.position = new Vector3(4f, 0f, -10f);
+		path.LookTo(guard);
 		Engine.RunFor(0.7f);
 		float ferryOut = ferry.pos.z;
 		Engine.RunFor(1f);
@@ -160,6 +163,7 @@ public class TrapObjectTests : TrapTest
 		Assert.Equal(10f, lift.pos.z, 1);
 		Assert.False(lift.activated);
 		Assert.True((cart.transform.position - new Vector3(4f, 0f, -14f)).magnitude < 0.01f);
+		Assert.True(Vector3.Angle(Vector3.back, guard.transform.forward) < 0.1f);
 	}
 
 	[Fact]
@@ -188,6 +192,9 @@ public class TrapObjectTests : TrapTest
 		Assert.True(Vector3.Angle(Vector3.right, statue.forward) < 0.1f);
 		Assert.InRange(turnedEarly, 20f, 70f);
 		Assert.True(Vector3.Angle(Vector3.right, head.forward) < 0.1f);
+		head.forward = Vector3.forward;
+		Engine.Run(2);
+		Assert.True(Vector3.Angle(Vector3.forward, head.forward) < 0.1f);
 	}
 
 	[Fact]
@@ -266,17 +273,28 @@ public class TrapObjectTests : TrapTest
 		far.transform.position = new Vector3(40f, 0f, 0f);
 		near.useGravity = far.useGravity = false;
 		blast.rbs = new[] { near, far };
+		HurtableBlock bird = Make<HurtableBlock>("Bird");
+		bird.gameObject.AddComponent<BoxCollider>();
+		Rigidbody wings = bird.gameObject.AddComponent<Rigidbody>();
+		wings.useGravity = false;
+		wings.velocity = Vector3.right * -5f;
+		bird.transform.position = new Vector3(2f, 3f, 0f);
 		Engine.RunFor(0.5f);
 		float heldAt = rock.pos.y;
 
 		rock.Activate();
 		blast.Activate();
 		Engine.RunFor(1.5f);
+		HurtableBlock shin = Make<HurtableBlock>("Shin");
+		shin.gameObject.AddComponent<BoxCollider>();
+		shin.transform.position = rock.pos + new Vector3(0.9f, 0f, 0f);
+		Engine.Run(3);
 
 		Assert.Equal(3f, heldAt);
 		Assert.Equal(1f, rock.pos.y, 2);
 		Assert.Equal(15, anvil.damage);
 		Assert.Equal(DamageTypes.smash, anvil.type);
+		Assert.Equal(0, bird.damage + shin.damage);
 		Assert.True(near.velocity.x > 0f);
 		Assert.Equal(Vector3.zero, far.velocity);
 	}

@@ -56,6 +56,7 @@ public class AmbientLightZone : MonoBehaviour {
     }
 
     void SetLight() {
-        AmbientLightController.SetStates(Color.Lerp(minLight, maxLight, lightFraction), fog);
+        if (setColour) AmbientLightController.SetLight(Color.Lerp(minLight, maxLight, lightFraction));
+        if (setFog) AmbientLightController.SetFog(fog);
     }
 }

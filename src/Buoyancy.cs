@@ -11,7 +11,7 @@ public class Buoyancy :  SuperBehaviour
 		rb.drag = 1f;
 	}
 
-	void Update() 
+	void FixedUpdate() 
 	{
 		// Applies no force while the game is paused with timeScale at zero.
 		if(transform.position.y < waterLevel + 1f && Time.timeScale > float.Epsilon)

@@ -18,9 +18,9 @@ public class CCPlatformHandler : SuperBehaviour
 		oldPos = pos;
 	}
 
-	void Update()
+	void FixedUpdate()
 	{
-		// This frame's movement, which is applied to any controller standing inside the trigger.
+		// This physics step's movement, which is applied to any controller standing inside the trigger.
 		deltaVel = pos - oldPos;
 		oldPos = pos;
 	}

@@ -118,11 +118,11 @@ public class SollaTo : MonoBehaviour {
         iTween.MoveTo(go, iTween.Hash("name", name, "path", path.ToArray(), useSpeed ? "speed" : "time", useSpeed ? speed : time, "easetype", easeType, "looptype", loopType));
     }
     /// <summary>
-    /// Take the character or gameobject and point at objects on our path.
+    /// Take the character or gameobject and point it at the last node of our path.
     /// </summary>
     /// <param name="go">Character or object to rotate</param>
     public void LookTo(GameObject go) {
-        iTween.LookTo(go, iTween.Hash("name", name, "looktarget", path.ToArray(), useSpeed ? "speed" : "time", useSpeed ? speed : time, "easetype", easeType, "looptype", loopType));
+        iTween.LookTo(go, iTween.Hash("name", name, "looktarget", lastPathPoint, useSpeed ? "speed" : "time", useSpeed ? speed : time, "easetype", easeType, "looptype", loopType));
     }
 
     /// <summary>

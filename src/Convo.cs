@@ -249,7 +249,7 @@ public class Convo : Trap
 
 				// Set dynamic writing speed
 				if (reader.GetAttribute("typeDelay") != null)
-					DialogueDisplay.typewriterPause = DialogueDisplay.defaultTypewriterPause * float.Parse(reader.GetAttribute("typeDelay") ?? "1");
+					DialogueDisplay.typewriterPause = DialogueDisplay.defaultTypewriterPause * float.Parse(reader.GetAttribute("typeDelay") ?? "1", System.Globalization.CultureInfo.InvariantCulture);
 				else
 					DialogueDisplay.typewriterPause = DialogueDisplay.defaultTypewriterPause;
 

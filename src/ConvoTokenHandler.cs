@@ -5,8 +5,7 @@ using SolriVia;
 public class ConvoTokenHandler : Trap {
 
 	/// <summary>
-	/// Filled lazily on the first claim; Activate runs a foreach over it and throws if no convo has
-	/// claimed yet.
+	/// Filled lazily on the first claim; Activate fills it itself if no convo has claimed yet.
 	/// </summary>
 	Convo[] convos;
 
@@ -23,7 +22,7 @@ public class ConvoTokenHandler : Trap {
 	public override void Activate ()
 	{
 		base.Activate();
-		foreach (Convo convo in convos)
+		foreach (Convo convo in convos ?? GetComponentsInChildren<Convo>(true))
 		{
 			convo.gameObject.SetActive(false);
 		}

@@ -106,6 +106,8 @@ public class CrankTrigger : Trap
                 }
             }
 
+            // A full turn is a push forward to 1, taken before wrapping resets t.
+            bool fullTurnReached = t >= 1;
             if (wrapValue)
             {
                 // Wrapping jumps straight to the other end rather than carrying the remainder,
@@ -122,7 +124,7 @@ public class CrankTrigger : Trap
 
             // The full-turn trap fires at most once per component lifetime, since
             // turnTrapTriggered is never cleared.
-            if (!turnTrapTriggered && t >= 1)
+            if (!turnTrapTriggered && fullTurnReached)
             {
                 turnTrapTriggered = true;
                 if (trapOnFullTurn)

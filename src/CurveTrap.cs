@@ -120,6 +120,7 @@ public class CurveTrap : Trap
     {
         base.Activate();
 
+        StopAllCoroutines();
         StartCoroutine(CurveIn());
     }
 
@@ -144,8 +145,8 @@ public class CurveTrap : Trap
     {
         base.Deactivate();
 
-        // Activate and Deactivate do not stop each other's coroutine, so a quick toggle leaves
-        // both writing in the same frame.
+        // Each call stops the other's coroutine, so only one writes the property.
+        StopAllCoroutines();
         StartCoroutine(CurveOut());
     }
 

@@ -25,9 +25,8 @@ public class DroppablesTrap : Trap
         {
             for(int i = 0; i < dropCount; i++)
             {
-                // Random.Range with ints returns 0 to 99, so 0 still drops about 1 in 100 and 100
-                // always drops.
-                if(Random.Range(0, 100) <= dropChance)
+                // Random.Range with ints returns 0 to 99, so 0 never drops and 100 always drops.
+                if(Random.Range(0, 100) < dropChance)
                 {
                     GameObject thisDroppable = droppables[Random.Range(0, droppables.Length)];
                     // Empty slots in the array count as a chance to drop nothing.

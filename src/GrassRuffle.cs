@@ -76,7 +76,7 @@ public class GrassRuffle : WardenBehaviour {
     }
 
     void OnTriggerExit() {
-        // The pivot returns using the last computed step.
         targetRotation = startingYRotation;
+        step = Quaternion.Angle(targetRotation, pivotObject.rotation) * Time.deltaTime * rotateSpeed;
     }
 }

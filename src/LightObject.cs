@@ -36,6 +36,9 @@ public class LightObject : Trap
 		if (important)
 		{
 			sceneImportantLOs.Add(this);
+			// Once Start has set the uid, a light enabled again counts as lit again if it is.
+			if (uid != 0 && SaveSystem.state.activatedLightObjects.Contains(uid))
+				sceneImportantLit.Add(this);
 		}
 	}
 
@@ -107,9 +110,8 @@ public class LightObject : Trap
 		if (gut)
 			gut.gameObject.SetActive(false);
 
-		if (important)
+		if (important && !sceneImportantLit.Contains(this))
 		{
-			// Lighting twice adds this object to the list twice, which raises numImportantLit.
 			sceneImportantLit.Add(this);
 			CheevoManager.SetStat(eStats.HighestLightedBranziers, numImportantLit);
 		}

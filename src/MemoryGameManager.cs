@@ -36,6 +36,7 @@ public class MemoryGameManager : Trap {
 
     private int patternIndex;
     private bool playing;
+    private bool showing;
     private bool proceed;
 
     void OnEnable () {
@@ -75,9 +76,11 @@ public class MemoryGameManager : Trap {
 
             // OutputElement advances patternIndex itself, so this loop ends after the last element
             // has been shown.
+            showing = true;
             patternIndex = 0;
             while (patternIndex < pattern.Count)
                 yield return StartCoroutine (OutputElement ());
+            showing = false;
 
             if (debugThis) Debug.Log (name + " - awaiting player input", this);
 
@@ -147,9 +150,8 @@ public class MemoryGameManager : Trap {
     }
 
     public void SubmitElement (MemoryGameTrap element) {
-        // Presses outside a game are ignored. Presses made while the sequence is being shown are
-        // checked against the current patternIndex.
-        if (!playing) return;
+        // Presses outside a game, or while the sequence is being shown, are ignored.
+        if (!playing || showing) return;
         if (element == pattern[patternIndex]) {
             
             if (debugThis) Debug.Log (name + " - correct submission", this);

@@ -288,9 +288,10 @@ public class ObjectiveTrap : Trap {
 		case eLevelSet.Intro:
 			return 	WardenSceneManager.sceneName == "01-0-IntroSequence" || 
 					WardenSceneManager.sceneName == "01-1-IntroForest-FireShrine";
-		// Every other set, including one that has its own objectives, returns false here.
+		// Every other set is the set LevelManager lists the current scene under.
 		default:
-			return false;
+			Level level = LevelManager.FindLevelClassFromSceneName(WardenSceneManager.sceneName);
+			return level != null && level.levelSet == set;
 		}
 	}
 }

@@ -25,13 +25,12 @@ public class PhysicsTrap : Trap {
 	}
 
 	void FixedUpdate(){
-		// oldVel is never assigned, so this compares against zero and accel is simply the squared
-		// speed.
+		// The change in squared speed since the last physics step.
 		accel = (rb.velocity.sqrMagnitude - oldVel.sqrMagnitude);
 
 		if(rb.isKinematic == false){
-			// Between squared speeds of 1 and 100, the horizontal velocity is multiplied by 1.1
-			// each physics step.
+			// While the squared speed grows by between 1 and 100 in a step, the horizontal velocity
+			// is multiplied by 1.1.
 			if(accel > 1 && accel < 100){
 				vel = rb.velocity; 
 				vel.x *= 1.1f;
@@ -39,9 +38,12 @@ public class PhysicsTrap : Trap {
 				rb.velocity = vel;
 			}
 		}
+		oldVel = rb.velocity;
 	}
 
 	void OnCollisionEnter (Collision other){
+		// Only a released trap that was moving into this step hurts what it meets.
+		if (rb.isKinematic || oldVel == Vector3.zero) return;
 		SendHurt(other.transform, damage, damageType, other.contacts[0].point - pos, false); 
 	}
 

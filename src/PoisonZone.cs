@@ -22,8 +22,7 @@ public class PoisonZone : WardenBehaviour {
             p.poisonIntensity = 2;
         }
         else {
-            // Non-player targets always take 5 damage, whatever damage is set to.
-            SendHurt(other.transform, 5, DamageTypes.magical, Vector3.up);
+            SendHurt(other.transform, damage, DamageTypes.magical, Vector3.up);
         }
 
         if(handleCollider) {

@@ -74,7 +74,8 @@ public class QuickConvo : Trap
 	void Disable ()
 	{
 		// Clears activated directly rather than through Deactivate, so leaving the trigger does
-		// not run Disable a second time.
+		// not run Disable a second time; an early call cancels the one still scheduled.
+		CancelInvoke();
 		activated = false;
 		reader.Close();
 		DialogueDisplay.RelinquishDialogue(currentLine);
@@ -107,7 +108,7 @@ public class QuickConvo : Trap
 
 				// Set dynamic writing speed
 				if (reader.GetAttribute("typeDelay") != null) 
-					DialogueDisplay.typewriterPause = DialogueDisplay.defaultTypewriterPause * float.Parse(reader.GetAttribute("typeDelay"));
+					DialogueDisplay.typewriterPause = DialogueDisplay.defaultTypewriterPause * float.Parse(reader.GetAttribute("typeDelay"), System.Globalization.CultureInfo.InvariantCulture);
 				else
 					DialogueDisplay.typewriterPause = DialogueDisplay.defaultTypewriterPause;
 				

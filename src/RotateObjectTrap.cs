@@ -40,7 +40,7 @@ public class RotateObjectTrap : Trap {
 		// faceThisPoint takes priority over toThisRotation; facePlayerPosition sets faceThisPoint,
 		// so it wins too.
 		if(faceThisPoint){
-			newForward = (faceThisPoint.position - objectToRotate.position);
+			newForward = (faceThisPoint.position - objectToRotate.position).normalized;
 		}else{
 			newForward = toThisRotation.forward;
 		}
@@ -48,7 +48,7 @@ public class RotateObjectTrap : Trap {
 		if(keepFlat){
 			// Flat is used to drop the vertical part of the direction so the object turns only
 			// around the up axis.
-			newForward = newForward.Flat();
+			newForward = newForward.Flat().normalized;
 		}
 
 		if(instant){

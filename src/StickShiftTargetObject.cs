@@ -38,7 +38,7 @@ public class StickShiftTargetObject : WardenBehaviour
         // A slam sounds when a fall faster than 1 unit per second stops or reverses in one frame.
         if (yVelLastFrame < -1)
         {
-            if (rb.velocity.y >= 0)
+            if (rb.velocity.y >= 0 && sound)
             {
                 sound.Play("Slam");
             }

@@ -110,7 +110,7 @@ public class BossTests : CombatLevelTest
 	[Fact]
 	public void KilledEyeStalksOpenTheFortressHeartUntilTheyRevive()
 	{
-		EnterLevel();
+		Player player = EnterLevel();
 		MeatFortressBossScript boss = null;
 		MeatFortressEyeStalkScript[] eyes = null;
 		Engine.Build(() =>
@@ -144,6 +144,17 @@ public class BossTests : CombatLevelTest
 		Assert.True(!eyes[1].dead && eyes[1].GetComponent<Collider>().enabled);
 		Assert.Equal(1, GameObject.Find("PotControl").GetComponent<CountingTrap>().off);
 		Assert.Equal(0, On("Stage2"));
+
+		player.Teleport(new Vector3(30f, 0f, 30f));
+		RunUntil(() => eyes.Any(e => !e.GetComponent<Collider>().enabled));
+		player.Teleport(Vector3.zero);
+		Engine.RunFor(2.1f);
+		Assert.True(eyes.All(e => e.GetComponent<Collider>().enabled));
+		Hit(eyes[0], 10);
+		player.Teleport(new Vector3(30f, 0f, 30f));
+		RunUntil(() => !eyes[1].GetComponent<Collider>().enabled);
+		Engine.RunFor(2.1f);
+		Assert.True(eyes[0].dead);
 	}
 
 	/// <summary>Job 7.2: weak-spot hits interrupt the Automaton's attacks and, once spent, open its hearts; it dies and falls apart.</summary>
@@ -253,6 +264,9 @@ public class BossTests : CombatLevelTest
 		Assert.True(queen.transform.FindChild("RollWeapon").GetComponent<Collider>().enabled);
 		queen.SendMessage("HideBulbs");
 		Assert.True(On("LeftShrink") == 1 && On("RightShrink") == 0);
+		RunUntil(() => !queen.transform.FindChild("RollWeapon").GetComponent<Collider>().enabled, 40f);
+		Engine.RunFor(3.1f);
+		Assert.True(anim.IsTriggerSet("Default"));
 	}
 
 	/// <summary>Job 7.4: the boss hit first is picked; broken crystals regrow, and breaking them all opens its stage's window.</summary>

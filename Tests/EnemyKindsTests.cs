@@ -209,6 +209,23 @@ public class EnemyKindsTests : EnemyTest
 	}
 
 	[Fact]
+	public void SpikesSparingTheirOwnKindHurtAnotherKindWhateverTheOwnersName()
+	{
+		EnterLevel();
+		RhinoBeetleScript other = MakeEnemy<RhinoBeetleScript>(new Vector3(10f, 0f, 2f));
+		NaturalWeapon horn = null;
+		MakeEnemy<RhinoBeetleScript>(new Vector3(10f, 0f, 0f), 0f, e =>
+		{
+			e.name = "Rhino";
+			horn = Spike(e, new Vector3(0f, 1f, 2f)).GetComponent<NaturalWeapon>();
+			horn.dontHitOwnKind = true;
+		});
+		horn.Enable();
+		Engine.Run(2);
+		Assert.Equal(15, other.stats.hp);
+	}
+
+	[Fact]
 	public void WhiplashWakesAsThePlayerNearsTakesUpItsWeaponAndOpensTheWayWhenKilled()
 	{
 		EnterLevel();

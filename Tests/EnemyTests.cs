@@ -90,6 +90,8 @@ public class EnemyTests : EnemyTest
 		wall.SetActive(false);
 		Engine.Run(2);
 		Assert.True(walled.target == player && back.target == player && listener.target == null);
+		Ray sight = (Ray)typeof(EnemyScript).GetMethod("VisionRayToTarget", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(back, null);
+		Assert.True(Vector3.Dot(sight.direction, (player.head.pos - back.head.pos).normalized) > 0.99f);
 		Press("Jump");
 		Assert.True(listener.target == player && deaf.target == null);
 		Engine.RunFor(1f);
@@ -139,7 +141,7 @@ public class EnemyTests : EnemyTest
 	[Fact]
 	public void PatrolsItsWaypointsWaitingToProceedAndFiringTheirTraps()
 	{
-		EnterLevel();
+		Player player = EnterLevel();
 		CountingTrap opened = Make<CountingTrap>("Open"), closed = Make<CountingTrap>("Close");
 		WaypointSet route = Make<WaypointSet>("Route");
 		PatrolWaypoint gate = Make<PatrolWaypoint>("Gate", route.transform);
@@ -160,7 +162,7 @@ public class EnemyTests : EnemyTest
 
 		Engine.RunFor(3f);
 		Assert.Equal(30f, guard.pos.z, 0);
-		Assert.True(guard.fwd.x > 0.999f && opened.on > 0 && closed.on == 0);
+		Assert.True(guard.fwd.x > 0.999f && opened.on == 1 && closed.on == 0);
 
 		proceed.Activate();
 		Assert.Equal(1, closed.on);
@@ -171,6 +173,9 @@ public class EnemyTests : EnemyTest
 		Assert.True(arrived > 39.5f && guard.pos.z == arrived);
 		Engine.RunFor(3f);
 		Assert.True(Mathf.Abs(guard.pos.z - 30f) < 0.5f && opened.on > reached);
+		player.Teleport(new Vector3(34f, 0f, 30f));
+		Engine.Run(2);
+		Assert.Same(player, guard.target);
 	}
 
 	[Fact]

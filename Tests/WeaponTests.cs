@@ -250,7 +250,11 @@ public class WeaponTests : LevelPlayTest
 			global::Make.Field(enemy, "dropInfo", new EnemyScript.DropInfo { droppables = new[] { mote }, dropCount = 2, dropChance = 100 });
 		});
 		MeretianSoldierScript ally = Soldier(new Vector3(4f, 0f, 3f));
-		MeretianSoldierScript guard = Soldier(new Vector3(-4f, 0f, 3f), enemy => enemy.stats.destroyWepOnDrop = true);
+		MeretianSoldierScript guard = Soldier(new Vector3(-4f, 0f, 3f), enemy =>
+		{
+			enemy.stats.destroyWepOnDrop = true;
+			enemy.name = "Guard";
+		});
 		Engine.Run(2);
 		NewWeapon axe = soldier.GetComponentInChildren<NewWeapon>();
 		NewWeapon guardsAxe = guard.GetComponentInChildren<NewWeapon>();
@@ -264,9 +268,11 @@ public class WeaponTests : LevelPlayTest
 		soldier.SendMessage("EnableWeapon");
 		SwingThrough(soldier.stats.wepLoc, player.pos + Vector3.up);
 		SwingThrough(soldier.stats.wepLoc, ally.transform.position + Vector3.up);
+		SwingThrough(soldier.stats.wepLoc, guard.transform.position + Vector3.up);
 
 		Assert.Equal(60f - axe.attackDamage, Player.hp);
 		Assert.Equal(25, ally.stats.hp);
+		Assert.Equal(25 - axe.attackDamage, guard.stats.hp);
 
 		soldier.Hurt(100, DamageTypes.none, Vector3.forward, true);
 		guard.Hurt(100, DamageTypes.none, Vector3.forward, true);

@@ -307,7 +307,7 @@ public abstract class EnemyScript : WEntity, IAnimPausable, IHurtable
         AssignTargetGroups();
         // The heat list is chosen by boss progress: none defeated uses list 1, Boss_01 uses list
         // 2, and Boss_02 uses list 3.
-        if (stats.weaponLists.currentHeatList.Length > 0)
+        if (stats.weaponLists.currentHeatList.Length > 0 && stats.wepLoc)
             PickupWeapon(
                 Instantiate(stats.weaponLists.currentHeatList[Random.Range(0, stats.weaponLists.currentHeatList.Length)]),
                 stats.wepLoc);
@@ -503,7 +503,8 @@ public abstract class EnemyScript : WEntity, IAnimPausable, IHurtable
 
     protected virtual void IdleUpdate()
     {
-        if (nav && nav.isOnNavMesh && navInfo.canPatrol)
+        if (nav && nav.isOnNavMesh && navInfo.canPatrol &&
+            !(navInfo.activeWaypoint.waitForProceed && (navInfo.activeWaypoint.pos - pos).Flat().magnitude < 0.4f))
         {
             PatrolInit();
             return;
@@ -543,18 +544,18 @@ public abstract class EnemyScript : WEntity, IAnimPausable, IHurtable
         //Execute the patrol routine
         if (debugThis)
             Debug.Log(name + " - nav remain dist: "+ nav.remainingDistance, this);
-        if (nav.remainingDistance < 0.4f)
+        if (!nav.pathPending && nav.remainingDistance < 0.4f)
         {
             if (navInfo.activeWaypoint.waitForProceed)
             {
                 // Rotates toward the waypoint's facing, then stops and fires its activation once
                 // the facing matches exactly. MoveTowards reaches the exact value, so equality
-                // does hold.
+                // does hold. Idle then keeps it there, searching, until it is told to proceed.
                 fwd = Vector3.MoveTowards(fwd, navInfo.activeWaypoint.fwd.Flatten(), 5 * Time.deltaTime);
                 if (fwd == navInfo.activeWaypoint.fwd.Flatten())
                 {
-                    nav.Stop();
                     IdleInit();
+                    nav.Stop();
                     if (navInfo.activeWaypoint.activateWhenReached)
                         navInfo.activeWaypoint.activateWhenReached.Activate();
                 }
@@ -1112,7 +1113,7 @@ public abstract class EnemyScript : WEntity, IAnimPausable, IHurtable
 
     protected Ray VisionRayToTarget()
     {
-        return new Ray(head.pos + VectorToTarget().normalized, target.head.pos);
+        return new Ray(head.pos + VectorToTarget().normalized, target.head.pos - head.pos);
     }
 
     #endregion Targeting Methods
@@ -1394,9 +1395,9 @@ public abstract class EnemyScript : WEntity, IAnimPausable, IHurtable
     {
         if (dropInfo.droppables.Length == 0)
             return;
-        // Random.Range(int,int) returns 0-99, so a dropChance of 50 gives 51 in 100. A dropChance
+        // Random.Range(int,int) returns 0-99, so a dropChance of 50 gives 50 in 100. A dropChance
         // of 100 always drops.
-        if (Random.Range(0, 100) <= dropInfo.dropChance)
+        if (Random.Range(0, 100) < dropInfo.dropChance)
         {
             // dropCount is a float, so a fraction rounds up. For example, 1.5 spawns 2 items.
             for (var i = 0; i < dropInfo.dropCount; i++)
@@ -1468,8 +1469,9 @@ public abstract class EnemyScript : WEntity, IAnimPausable, IHurtable
         transform.rotation = Quaternion.Euler(Vector3.up*Random.Range(0,360)); 
     }
 
-    public void AddWaypointSet(WaypointSet ws)
+    public void AddWaypointSet(WaypointSet ws, bool patrolRandomly)
     {
+        navInfo.patrolRandomly = patrolRandomly;
         foreach (var waypoint in ws.GetWaypoints())
             if (!navInfo.waypoints.Contains(waypoint))
                 navInfo.waypoints.Add(waypoint);

@@ -124,7 +124,7 @@ public class EnemySpawner : Trap
 
         if (waypointSet)
         {
-            spawn.AddWaypointSet(waypointSet);
+            spawn.AddWaypointSet(waypointSet, patrolRandomly);
         }
 
         // The animation trigger is applied only when one is set.

@@ -79,9 +79,9 @@ public class EyeBlock : EnemyScript {
 			// Eyeblock has reached the end of its waypoint list, and is not a looper so must do a ping pong
 			if (!loop) {
 				decrement = !decrement;
-				// Ping-pong steps back one from Count to the last index, so the last waypoint is
-				// visited again on the return leg.
-				navInfo.activeWaypointIndex -= 1;
+				// Ping-pong steps back two from Count, past the last waypoint it stands on, to the one
+				// before it.
+				navInfo.activeWaypointIndex = Mathf.Max(navInfo.activeWaypointIndex - 2, 0);
 			}
 			// Or it is a looper, so return to start
 			else { navInfo.activeWaypointIndex = 0; }
@@ -90,7 +90,7 @@ public class EyeBlock : EnemyScript {
 			// Eyeblock has reached the end of its waypoint list, and is not a looper so must do a ping pong
 			if (!loop) {
 				decrement = !decrement;
-				navInfo.activeWaypointIndex += 1;
+				navInfo.activeWaypointIndex += 2;
 			}
 			// Or it is a looper, so return to start
 			else { navInfo.activeWaypointIndex = navInfo.waypoints.Count - 1; }

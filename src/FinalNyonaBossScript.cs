@@ -6,8 +6,8 @@ using Object = UnityEngine.Object;
 
 
 /// <summary>
-/// Boss that cycles random attack patterns, then opens a timed hurt window after each pattern; as
-/// the emperor pick it only idles.
+/// Boss that cycles random attack patterns, and opens a timed hurt window when the crystals are
+/// all broken; as the emperor pick it only idles.
 /// </summary>
 public class FinalNyonaBossScript : BaseFinalBossScript
 {
@@ -68,9 +68,9 @@ public class FinalNyonaBossScript : BaseFinalBossScript
         if (facePlayer)
         {
             Vector3 euler = rootLoc.localEulerAngles;
-            // Vector3.Angle is unsigned (0 to 180), so a player on either side of forward gives
-            // the same yaw.
-            euler.y = Vector3.Angle(Vector3.forward, Player.instance.pos);
+            // The yaw towards the player, in the space rootLoc's angles are given in.
+            Vector3 toPlayer = rootLoc.parent.InverseTransformDirection(Player.instance.pos - rootLoc.position);
+            euler.y = Mathf.Atan2(toPlayer.x, toPlayer.z) * Mathf.Rad2Deg;
             rootLoc.localEulerAngles = euler;
         }
     }

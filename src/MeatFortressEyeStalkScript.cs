@@ -146,7 +146,7 @@ public class MeatFortressEyeStalkScript : WardenBehaviour, IHurtable {
     void SetOtherEyesToHide ()
     {
         foreach (var other in eyeStalks) {
-            if (other != this)
+            if (other != this && !other.dead)
                 other.HideInit ();
         }
     }
@@ -163,8 +163,8 @@ public class MeatFortressEyeStalkScript : WardenBehaviour, IHurtable {
     }
 
     /// <summary>
-    /// Spotting hides this stalk and all others, so the others stop casting while hidden; after 2
-    /// seconds only this stalk is returned to searching.
+    /// Spotting hides this stalk and all other live ones, so the others stop casting while hidden;
+    /// after 2 seconds every hidden stalk is returned to searching.
     /// </summary>
     IEnumerator PlayerSpotted (bool close)
     {
@@ -175,6 +175,10 @@ public class MeatFortressEyeStalkScript : WardenBehaviour, IHurtable {
 
         yield return new WaitForSeconds (2f);
         SearchInit ();
+        foreach (var other in eyeStalks) {
+            if (other.state == State.hiding)
+                other.SearchInit ();
+        }
     }
 
     /// <summary>

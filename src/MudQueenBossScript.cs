@@ -218,6 +218,7 @@ public class MudQueenBossScript : BaseBossScript {
                 AdvanceStage();
                 anim.SetTrigger("Default");
                 yield return StartCoroutine(DoSpawnSquirts());
+                attackRecursions -= 1;
                 yield break;
             }
         }
@@ -228,7 +229,8 @@ public class MudQueenBossScript : BaseBossScript {
             yield return new WaitForSeconds(1.5f);
         }
 
-        // Restores the count for the caller; the early yield breaks above skip this.
+        // Restores the count for the caller; the stage advance above restores it itself, and Die
+        // stops every coroutine.
         attackRecursions -= 1;
     }
 

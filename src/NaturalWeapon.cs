@@ -61,8 +61,7 @@ public class NaturalWeapon : WardenBehaviour {
     bool SameNameAsOwner ( string other ) {
         if (!this.owner || other.Length < 11)
             return false;
-        // An owner name under 11 characters makes Substring throw.
-        return this.owner.name.Substring (0, 11) == other.Substring (0, 11);
+        return string.CompareOrdinal (this.owner.name, 0, other, 0, 11) == 0;
     }
 
     void OnCollisionEnter ( Collision other ) {

@@ -114,9 +114,9 @@ public class NewPoltoScript : EnemyScript {
 
 		foreach (var rb in GetComponentsInChildren<Rigidbody>()) {
 			rb.isKinematic = false;
-			// Each body gets the animator's last frame of movement as a push, so the ragdoll keeps
-			// moving the way it was going.
-			rb.AddForce(anim.deltaPosition);
+			// Each body gets the animator's last frame of movement as its velocity, so the ragdoll
+			// keeps moving the way it was going.
+			rb.velocity = anim.deltaPosition / Time.deltaTime;
 		}
 
 		anim.enabled = false;

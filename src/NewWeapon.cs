@@ -115,8 +115,8 @@ public class NewWeapon : UIDCollectable
 		myMemento.name = this.name;
 		wear = startingWear;
 
-		// A missing ShellGlow child only logs a warning. shellGlow then stays null, and AttackGlow
-		// will throw when it uses it.
+		// A missing ShellGlow child only logs a warning. shellGlow then stays null, and attacks
+		// glow nothing.
 		try {
 			shellGlow = transform.FindChild("ShellGlow").GetComponent<Renderer>().material;
 			glowColour = shellGlow.GetColor("_TintColor");
@@ -323,7 +323,8 @@ public class NewWeapon : UIDCollectable
 		landedHit = wornThisAttack = rb.isKinematic = false;
 		rb.WakeUp();
 		sound.Play("Swing");
-		StartCoroutine(AttackGlow());
+		if (shellGlow)
+			StartCoroutine(AttackGlow());
 	}
 
 	/// <summary>
@@ -622,8 +623,8 @@ public class NewWeapon : UIDCollectable
 
 	bool SameNameAsOwner(string other)
 	{
-		// Compares only the first 11 characters. A name shorter than that makes Substring throw.
-		return owner.name.Substring(0,11) == other.Substring(0,11);
+		// Compares only the first 11 characters; a shorter name is compared whole.
+		return string.CompareOrdinal(owner.name, 0, other, 0, 11) == 0;
 	}
 }
 

@@ -110,7 +110,7 @@ public class ShmotScript : SuperBehaviour
 			FleeInit();
 		}
 
-		if (nav.remainingDistance < 1)
+		if (!nav.pathPending && nav.remainingDistance < 1)
 		{
 			IdleInit();
 		}
@@ -134,7 +134,7 @@ public class ShmotScript : SuperBehaviour
 			IdleInit();
 		}
 
-		if (nav.remainingDistance < 1)
+		if (!nav.pathPending && nav.remainingDistance < 1)
 		{
 			IdleInit();
 		}

@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		internal const float Deg2Rad = PI * 2f / 360f;
-		internal const float Rad2Deg = 1f / Deg2Rad;
+		public const float Rad2Deg = 1f / Deg2Rad;
 
 		public static float Abs(float f)
 		{
@@ -41,6 +41,11 @@ namespace UnityEngine
 		public static int Min(int a, int b)
 		{
 			return a < b ? a : b;
+		}
+
+		public static int Max(int a, int b)
+		{
+			return a > b ? a : b;
 		}
 
 		public static float Clamp(float value, float min, float max)

@@ -71,6 +71,12 @@ namespace UnityEngine
 			get { return new OffMeshLinkData(); }
 		}
 
+		/// <summary>Always false: the straight path is ready as soon as the destination is set.</summary>
+		public bool pathPending
+		{
+			get { return false; }
+		}
+
 		/// <summary>Straight-line distance from the agent to its destination; 0 with no path.</summary>
 		public float remainingDistance
 		{

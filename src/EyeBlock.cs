@@ -90,7 +90,7 @@ public class EyeBlock : EnemyScript {
 			// Eyeblock has reached the end of its waypoint list, and is not a looper so must do a ping pong
 			if (!loop) {
 				decrement = !decrement;
-				navInfo.activeWaypointIndex += 2;
+				navInfo.activeWaypointIndex = Mathf.Min(navInfo.activeWaypointIndex + 2, navInfo.waypoints.Count - 1);
 			}
 			// Or it is a looper, so return to start
 			else { navInfo.activeWaypointIndex = navInfo.waypoints.Count - 1; }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 14.4: ambient animation driven by time.</summary>
+/// <summary>Ambient animation driven by time.</summary>
 public class AmbientTests : GameTest
 {
 	[Fact]

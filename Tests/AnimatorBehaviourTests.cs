@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 6.7: the animator's state behaviours, driven by its state changes.</summary>
+/// <summary>The animator's state behaviours, driven by its state changes.</summary>
 public class AnimatorBehaviourTests : GameTest
 {
 	class Receiver : MonoBehaviour

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 17.1: arena mode, its elevator carrying the player from room to room through its doors.</summary>
+/// <summary>Arena mode, its elevator carrying the player from room to room through its doors.</summary>
 public class ArenaTests : LevelPlayTest
 {
 	/// <summary>

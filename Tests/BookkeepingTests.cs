@@ -2,7 +2,7 @@ using SolriVia;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 8.6, 15.1 and 15.3: PlayerPrefs flags set and read by traps, stats counted and achievements unlocked.</summary>
+/// <summary>PlayerPrefs flags set and read by traps, stats counted and achievements unlocked.</summary>
 public class BookkeepingTests : GameTest
 {
 	[Fact]

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 1.1: the splash scene holds the next scene's load for its wait time.</summary>
+/// <summary>The splash scene holds the next scene's load for its wait time.</summary>
 public class BootTests : GameTest
 {
 	[Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using SolriVia;
 using Xunit;
 
-/// <summary>Jobs 7.0-7.5: the bosses' stages, windows and traps, built as their arenas hold them.</summary>
+/// <summary>The bosses' stages, windows and traps, built as their arenas hold them.</summary>
 public class BossTests : CombatLevelTest
 {
 	public BossTests()
@@ -55,7 +55,7 @@ public class BossTests : CombatLevelTest
 		return boss;
 	}
 
-	/// <summary>Job 7.0: a staged boss wakes at the first heart hit, loses heart only to its stage's floor, and is defeated.</summary>
+	/// <summary>A staged boss wakes at the first heart hit, loses heart only to its stage's floor, and is defeated.</summary>
 	[Fact]
 	public void HeartWakesTheBossAndLosesHealthStageByStage()
 	{
@@ -106,7 +106,7 @@ public class BossTests : CombatLevelTest
 		Assert.False(hpBar.enabled);
 	}
 
-	/// <summary>Job 7.1: killing every eye stalk crashes the Meat Fortress for a heart window; missing it revives the stalks.</summary>
+	/// <summary>Killing every eye stalk crashes the Meat Fortress for a heart window; missing it revives the stalks.</summary>
 	[Fact]
 	public void KilledEyeStalksOpenTheFortressHeartUntilTheyRevive()
 	{
@@ -157,7 +157,7 @@ public class BossTests : CombatLevelTest
 		Assert.True(eyes[0].dead);
 	}
 
-	/// <summary>Job 7.2: weak-spot hits interrupt the Automaton's attacks and, once spent, open its hearts; it dies and falls apart.</summary>
+	/// <summary>Weak-spot hits interrupt the Automaton's attacks and, once spent, open its hearts; it dies and falls apart.</summary>
 	[Fact]
 	public void WeakSpotHitsInterruptTheAutomatonAndExposeItsHearts()
 	{
@@ -211,7 +211,7 @@ public class BossTests : CombatLevelTest
 		Assert.True(bot.bossCrumplePieces[0].GetComponent<Rigidbody>().velocity.y > 0f);
 	}
 
-	/// <summary>Job 7.3: the Mud Queen spits and slams; channelled through a grown bulb, she chains slams until her heart's stage is spent.</summary>
+	/// <summary>The Mud Queen spits and slams; channelled through a grown bulb, she chains slams until her heart's stage is spent.</summary>
 	[Fact]
 	public void ChannelledBulbsChainTheMudQueensSlamsIntoTheNextStage()
 	{
@@ -269,7 +269,7 @@ public class BossTests : CombatLevelTest
 		Assert.True(anim.IsTriggerSet("Default"));
 	}
 
-	/// <summary>Job 7.4: the boss hit first is picked; broken crystals regrow, and breaking them all opens its stage's window.</summary>
+	/// <summary>The boss hit first is picked; broken crystals regrow, and breaking them all opens its stage's window.</summary>
 	[Fact]
 	public void BrokenCrystalsOpenThePickedFinalBossForItsStageWindow()
 	{
@@ -335,7 +335,7 @@ public class BossTests : CombatLevelTest
 		Assert.Equal(1, On("StageAdvance"));
 	}
 
-	/// <summary>Jobs 7.5 and 6.6: the plant turret fires 100-bullet bursts at a player beyond 20 m, faster each time it is activated.</summary>
+	/// <summary>The plant turret fires 100-bullet bursts at a player beyond 20 m, faster each time it is activated.</summary>
 	[Fact]
 	public void PlantTurretFiresBurstsThatActivationQuickens()
 	{

@@ -4,7 +4,7 @@ using SolriVia;
 using Xunit;
 
 /// <summary>
-/// Jobs 4.1-4.7 through the camera rig, player and HUD a level scene holds: the orbit and leash camera, pause and
+/// The camera rig, player and HUD a level scene holds: the orbit and leash camera, pause and
 /// resume, the targeting, zone, first-person and death cameras, scripted cutscene and conversation cameras, ambient
 /// light zones and synced camera settings, and the hurt grey flash.
 /// </summary>

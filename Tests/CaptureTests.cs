@@ -5,7 +5,7 @@ using SixLabors.ImageSharp;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 13.2 and 13.3: the rolling GIF and the skybox faces, written as real image files.</summary>
+/// <summary>The rolling GIF and the skybox faces, written as real image files.</summary>
 public class CaptureTests : GameTest
 {
 	[Fact]

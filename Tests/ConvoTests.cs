@@ -5,7 +5,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 9.1 and 9.3: conversations that take the player aside line by line, and one live conversation a group.</summary>
+/// <summary>Conversations that take the player aside line by line, and one live conversation a group.</summary>
 public class ConvoTests : LevelPlayTest
 {
 	const string Greeting = "Welcome, little warden, to the shrine of the old fire.";
@@ -182,7 +182,7 @@ public class ConvoTests : LevelPlayTest
 	}
 }
 
-/// <summary>Jobs 10.1 and 10.2: objectives listed in the pause menu by level set, and lore logs collected and read.</summary>
+/// <summary>Objectives listed in the pause menu by level set, and lore logs collected and read.</summary>
 public class ObjectivesAndLoreTests : LevelPlayTest
 {
 	static ObjectiveTrap Objective(ObjectiveTrap.eObjectives objective, string action)

@@ -3,7 +3,7 @@ using SolriVia;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 8.4: traps that change lights, colours, animations, effects and sounds.</summary>
+/// <summary>Traps that change lights, colours, animations, effects and sounds.</summary>
 public class EffectTrapTests : GameTest
 {
 	[Fact]

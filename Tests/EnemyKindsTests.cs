@@ -4,7 +4,7 @@ using SolriVia;
 using Xunit;
 
 /// <summary>
-/// Jobs 6.2-6.4: each enemy's own rules on top of the common AI, in a level with the player. Animation events are sent
+/// Each enemy's own rules on top of the common AI, in a level with the player. Animation events are sent
 /// by name; "IdleInit" stands for the end of a Wake or Alert clip handing back to the AI.
 /// </summary>
 public class EnemyKindsTests : EnemyTest

@@ -67,7 +67,7 @@ public abstract class EnemyTest : LevelPlayTest
 	}
 }
 
-/// <summary>Job 6.1: the common enemy AI (EnemyScript) as every enemy runs it.</summary>
+/// <summary>The common enemy AI (EnemyScript) as every enemy runs it.</summary>
 public class EnemyTests : EnemyTest
 {
 	[Fact]

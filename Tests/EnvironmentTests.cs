@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 14.1, 14.2 and 14.3: surfaces that carry what stands on them, water, and foliage and props.</summary>
+/// <summary>Surfaces that carry what stands on them, water, and foliage and props.</summary>
 public class EnvironmentTests : GameTest
 {
 	const float Fixed = 0.02f;

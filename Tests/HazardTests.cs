@@ -47,7 +47,7 @@ public abstract class CombatLevelTest : LevelPlayTest, IDisposable
 	}
 }
 
-/// <summary>Job 6.5: spawners, ambushes and traps that bring in, drive and clear a level's enemies.</summary>
+/// <summary>Spawners, ambushes and traps that bring in, drive and clear a level's enemies.</summary>
 public class EnemyTrapTests : CombatLevelTest
 {
 	[Fact]
@@ -107,7 +107,7 @@ public class EnemyTrapTests : CombatLevelTest
 	}
 }
 
-/// <summary>Job 6.6: hazards and projectiles that hurt, knock back, poison and void what they touch.</summary>
+/// <summary>Hazards and projectiles that hurt, knock back, poison and void what they touch.</summary>
 public class HazardTests : CombatLevelTest
 {
 	/// <summary>A solid box holding T, half a unit across when it stands on the ground.</summary>
@@ -230,7 +230,7 @@ public class HazardTests : CombatLevelTest
 	}
 }
 
-/// <summary>Job 6.7: enemy behaviours of animator states: looking for the player, closing in and shaking the camera.</summary>
+/// <summary>Enemy behaviours of animator states: looking for the player, closing in and shaking the camera.</summary>
 public class EnemyStateBehaviourTests : CombatLevelTest
 {
 	[Fact]

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 8.4: the curtain, as curtain traps and the campfire's sleep fade it.</summary>
+/// <summary>The curtain, as curtain traps and the campfire's sleep fade it.</summary>
 public class CurtainTests : LevelPlayTest
 {
 	static Image Curtain()
@@ -77,7 +77,7 @@ public class CurtainTests : LevelPlayTest
 	}
 }
 
-/// <summary>Jobs 9.2 and 9.4: quick conversations and exit prompts shown in the dialogue box.</summary>
+/// <summary>Quick conversations and exit prompts shown in the dialogue box.</summary>
 public class DialogueBoxTests : LevelPlayTest
 {
 	public DialogueBoxTests()

@@ -43,7 +43,7 @@ public abstract class LevelPlayTest : GameTest
 	}
 }
 
-/// <summary>Job 3.10: use prompts the player walks into and uses.</summary>
+/// <summary>Use prompts the player walks into and uses.</summary>
 public class GenericUseTests : LevelPlayTest
 {
 	static GenericUseTrigger Lever(string name, GameObject opens)
@@ -131,7 +131,7 @@ public class GenericUseTests : LevelPlayTest
 	}
 }
 
-/// <summary>Job 3.10: a holdable is picked up, carried, dropped and thrown.</summary>
+/// <summary>A holdable is picked up, carried, dropped and thrown.</summary>
 public class HoldableTests : LevelPlayTest
 {
 	/// <summary>A crate on the ground ahead: a solid box, a wide trigger to reach it by, and its body.</summary>
@@ -209,7 +209,7 @@ public class HoldableTests : LevelPlayTest
 	}
 }
 
-/// <summary>Job 11.3: the tile maze, stepped on tile by tile.</summary>
+/// <summary>The tile maze, stepped on tile by tile.</summary>
 public class TileMazeTests : LevelPlayTest
 {
 	/// <summary>A maze of three floor tiles in a row ahead, a space between each, that shows the reward when solved.</summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-/// <summary>Jobs 4.6 and 4.7: ambient light, fog and sky, and the player's hurt grey flash.</summary>
+/// <summary>Ambient light, fog and sky, and the player's hurt grey flash.</summary>
 public class LightingTests : GameTest
 {
 	[Fact]

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1.2-1.5: the main menu scene's splash, its buttons, its submenus and its option panels.</summary>
+/// <summary>The main menu scene's splash, its buttons, its submenus and its option panels.</summary>
 public class MainMenuTests : GameTest
 {
 	static MainMenuManager Menu

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 14.5: the navigation data enemies read: traversable links and patrol routes.</summary>
+/// <summary>The navigation data enemies read: traversable links and patrol routes.</summary>
 public class NavigationDataTests : GameTest
 {
 	[Fact]

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-/// <summary>Jobs 1.6-1.8: audio, gameplay and graphics options applied, and kept in PlayerPrefs across a restart.</summary>
+/// <summary>Audio, gameplay and graphics options applied, and kept in PlayerPrefs across a restart.</summary>
 public class OptionsTests : GameTest
 {
 	const string Level = "01-0-IntroSequence";

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using SolriVia;
 
-/// <summary>Jobs 5.4-5.10: motes, health upgrades and pops, lore logs, the shop plinth, drops and spawners, specks and the old lantern.</summary>
+/// <summary>Motes, health upgrades and pops, lore logs, the shop plinth, drops and spawners, specks and the old lantern.</summary>
 public class PickupTests : GameTest
 {
 	public PickupTests()

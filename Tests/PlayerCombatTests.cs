@@ -5,7 +5,7 @@ using SolriVia;
 using Xunit;
 
 /// <summary>
-/// Jobs 3.4-3.9: lock-on, dodging, the melee combo, the forms' powers, switching forms, and taking damage, dying
+/// Lock-on, dodging, the melee combo, the forms' powers, switching forms, and taking damage, dying
 /// and voiding out.
 /// </summary>
 public class PlayerCombatTests : PlayerTest

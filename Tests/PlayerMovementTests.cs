@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// The player as a level scene holds it: the level is loaded as the program loads it and the 2.5 s entry is waited
-/// out; the level objects a job meets are built as a level holds them.
+/// out; the level objects a test meets are built as a level holds them.
 /// </summary>
 public abstract class PlayerTest : GameTest
 {
@@ -117,7 +117,7 @@ public abstract class PlayerTest : GameTest
 	}
 }
 
-/// <summary>Jobs 3.1-3.3: walking, running, crouching and sliding; jumping and falling; balancing and climbing.</summary>
+/// <summary>Walking, running, crouching and sliding; jumping and falling; balancing and climbing.</summary>
 public class PlayerMovementTests : PlayerTest
 {
 	[Fact]

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-/// <summary>Jobs 8.2-8.5: traps that check, shift, arm, hold, turn, animate and hurt the player, collapse the floor or shake the camera.</summary>
+/// <summary>Traps that check, shift, arm, hold, turn, animate and hurt the player, collapse the floor or shake the camera.</summary>
 public class PlayerTrapTests : LevelPlayTest
 {
 	static Animator PlayerAnim
@@ -206,7 +206,7 @@ public class PlayerTrapTests : LevelPlayTest
 	}
 }
 
-/// <summary>Job 16.1: the free-fly debug camera.</summary>
+/// <summary>The free-fly debug camera.</summary>
 public class FreeflyCamTests : LevelPlayTest
 {
 	[Fact]
@@ -269,7 +269,7 @@ public class FreeflyCamTests : LevelPlayTest
 	}
 }
 
-/// <summary>Job 16.3: debug logging switched on by its flags.</summary>
+/// <summary>Debug logging switched on by its flags.</summary>
 public class DebugLoggingTests : GameTest
 {
 	[Fact]

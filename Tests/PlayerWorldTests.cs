@@ -5,7 +5,7 @@ using SolriVia;
 using Xunit;
 
 /// <summary>
-/// Jobs 3.10-3.13 through the player a level scene holds: first-person look, the torch and the hat, entering a level
+/// The player a level scene holds: first-person look, the torch and the hat, entering a level
 /// at a spawn point or resting from a campfire, the Bitt hover, the head's look at points of interest and the
 /// combat music's threat.
 /// </summary>

@@ -5,7 +5,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 11.1 and 11.2: the memory game and the riddle keyboard.</summary>
+/// <summary>The memory game and the riddle keyboard.</summary>
 public class MemoryAndRiddleTests : LevelPlayTest
 {
 	static int Stat(eStats stat)
@@ -158,7 +158,7 @@ public class MemoryAndRiddleTests : LevelPlayTest
 	}
 }
 
-/// <summary>Jobs 11.4-11.6: the stick-shift blocks, the crank and the shunt piston, worked from their use prompts.</summary>
+/// <summary>The stick-shift blocks, the crank and the shunt piston, worked from their use prompts.</summary>
 public class LeverPuzzleTests : LevelPlayTest
 {
 	/// <summary>A use prompt just ahead that fires the traps.</summary>
@@ -354,7 +354,7 @@ public class LeverPuzzleTests : LevelPlayTest
 	}
 }
 
-/// <summary>Job 11.8: important braziers counted as they are lit, a flower platform grown by Medeira, and the animation gateway.</summary>
+/// <summary>Important braziers counted as they are lit, a flower platform grown by Medeira, and the animation gateway.</summary>
 public class GardenPuzzleTests : LevelPlayTest
 {
 	[Fact]

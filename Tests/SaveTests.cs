@@ -92,7 +92,7 @@ public abstract class SaveTest : GameTest
 	}
 }
 
-/// <summary>Job 2.1: resting at a campfire sets the load point, heals, and stands up or sleeps and travels.</summary>
+/// <summary>Resting at a campfire sets the load point, heals, and stands up or sleeps and travels.</summary>
 public class CampfireTests : SaveTest
 {
 	[Fact]
@@ -159,7 +159,7 @@ public class CampfireTests : SaveTest
 	}
 }
 
-/// <summary>Job 2.2: a load point set without a campfire.</summary>
+/// <summary>A load point set without a campfire.</summary>
 public class LoadPointTests : SaveTest
 {
 	[Fact]
@@ -184,7 +184,7 @@ public class LoadPointTests : SaveTest
 	}
 }
 
-/// <summary>Job 2.3: the save file written at a level exit or a shapeshift, once a load point exists.</summary>
+/// <summary>The save file written at a level exit or a shapeshift, once a load point exists.</summary>
 public class SaveWritingTests : SaveTest
 {
 	[Fact]
@@ -253,7 +253,7 @@ public class SaveWritingTests : SaveTest
 	}
 }
 
-/// <summary>Jobs 2.4-2.5: Continue lists the saves read back, and a chosen slot loads its game.</summary>
+/// <summary>Continue lists the saves read back, and a chosen slot loads its game.</summary>
 public class ContinueTests : SaveTest
 {
 	/// <summary>Writes a save as the game does once a load point exists.</summary>

@@ -6,7 +6,7 @@ using SolriVia;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 9.5, 17.3 and 13.1: localised UI words, the global voice and animation-event sounds, and the screenshot file.</summary>
+/// <summary>Localised UI words, the global voice and animation-event sounds, and the screenshot file.</summary>
 public class ServiceTests : GameTest
 {
 	[Fact]

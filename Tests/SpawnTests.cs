@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 5.8 and 14.3: drops and chance spawns made when a scene starts.</summary>
+/// <summary>Drops and chance spawns made when a scene starts.</summary>
 public class SpawnTests : GameTest
 {
 	[Fact]

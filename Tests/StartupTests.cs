@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 17.2: the input bootstrap run at start-up, before any scene.</summary>
+/// <summary>The input bootstrap run at start-up, before any scene.</summary>
 public class StartupTests : GameTest
 {
 	[Fact]

@@ -7,7 +7,7 @@ using SolriVia;
 using Xunit;
 
 /// <summary>
-/// Jobs 12.1-12.5 and the splash helpers of 1.1: walking into level and non-game exits, the scene helpers and the
+/// Walking into level and non-game exits, the scene helpers and the
 /// level table, persistent flag checks at each load, the death reload and the key-held splash.
 /// </summary>
 public class TransitionTests : LevelPlayTest

@@ -15,7 +15,7 @@ public class HurtableBlock : MonoBehaviour, IHurtable
 	}
 }
 
-/// <summary>Job 8.3: traps that switch, destroy, detach, spawn and move objects.</summary>
+/// <summary>Traps that switch, destroy, detach, spawn and move objects.</summary>
 public class TrapObjectTests : TrapTest
 {
 	[Fact]

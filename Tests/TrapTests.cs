@@ -50,7 +50,7 @@ public class CountingTrap : Trap
 	}
 }
 
-/// <summary>Job 8.1: zones, tripwires and stored prefs fire their traps.</summary>
+/// <summary>Zones, tripwires and stored prefs fire their traps.</summary>
 public class TrapZoneTests : TrapTest
 {
 	[Fact]
@@ -146,7 +146,7 @@ public class TrapZoneTests : TrapTest
 	}
 }
 
-/// <summary>Job 8.2: traps that route, branch and repeat into other traps.</summary>
+/// <summary>Traps that route, branch and repeat into other traps.</summary>
 public class TrapRoutingTests : TrapTest
 {
 	[Fact]

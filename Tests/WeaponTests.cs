@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using SolriVia;
 
-/// <summary>Jobs 5.1-5.3 and 5.9: the player's three weapon slots, swings that wear and shatter, wielding enemies, the pickup marker.</summary>
+/// <summary>The player's three weapon slots, swings that wear and shatter, wielding enemies, the pickup marker.</summary>
 public class WeaponTests : LevelPlayTest
 {
 	public WeaponTests()

@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 2.6: the world state kept in the save, through a write and a read back.</summary>
+/// <summary>The world state kept in the save, through a write and a read back.</summary>
 public class WorldStateTests : SaveTest
 {
 	static readonly Vector3 motePlace = new Vector3(4f, 0f, 0f);
@@ -183,7 +183,7 @@ public class WorldStateTests : SaveTest
 	}
 }
 
-/// <summary>Job 2.7: the Xbox save system's JSON, through FullSerializer.</summary>
+/// <summary>The Xbox save system's JSON, through FullSerializer.</summary>
 public class XboxSaveTests : SaveTest
 {
 	static object Call(string method, params object[] args)

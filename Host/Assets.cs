@@ -45,7 +45,7 @@ public static class Assets
 	{
 		GameObject root = Make.Object(null, form.ToString(), typeof(Player));
 		root.tag = "Player";
-		root.layer = 9;
+		root.layer = (int)WardenLayers.Player;
 		Player player = root.GetComponent<Player>();
 		player.wardenForm = form;
 		root.GetComponent<CharacterController>().center = Vector3.up;

@@ -23,7 +23,7 @@ public static class LevelScene
 		Make.Object(null, "CombatMusic", typeof(AudioSource), typeof(JukeboxCombatMusicHandler));
 		Make.Object(null, "SpawnPoints");
 		GameObject ground = Make.Object(null, "Ground", typeof(BoxCollider));
-		ground.layer = 10;
+		ground.layer = (int)WardenLayers.LevelStatic;
 		ground.transform.position = Vector3.down * 0.5f;
 		ground.transform.localScale = new Vector3(1000f, 1f, 1000f);
 		Player player = (Player)Object.Instantiate(Assets.Wardens[0], Vector3.zero, Quaternion.identity);

@@ -83,7 +83,7 @@ public class CameraTests : GameTest
 		Engine.Build(() =>
 		{
 			wall = global::Make.Object(null, "Wall", typeof(BoxCollider));
-			wall.layer = 10;
+			wall.layer = (int)WardenLayers.LevelStatic;
 			wall.transform.position = new Vector3(0f, 2f, -3f);
 			wall.transform.localScale = new Vector3(10f, 6f, 1f);
 		});
@@ -261,7 +261,7 @@ public class CameraTests : GameTest
 		Engine.RunFor(1f);
 		Assert.Equal(CamRig.States.firstperson, rig.state);
 		Assert.Equal(Player.States.standing, Player.instance.state);
-		Assert.Equal(0, cam.cullingMask & (1 << 9));
+		Assert.Equal(0, cam.cullingMask & (1 << (int)WardenLayers.Player));
 
 		Rewired.HostInput.SetAxis("MoveY", 1f);
 		Engine.RunFor(1f);

@@ -10,7 +10,7 @@ public class EffectTrapTests : GameTest
 	public void TriggerZoneFadesLightsRecoloursAndAnimatesAndPutsThemBackOnLeaving()
 	{
 		GameObject player = new GameObject("Player");
-		player.layer = 9;
+		player.layer = (int)WardenLayers.Player;
 		player.AddComponent<CharacterController>();
 		player.transform.position = new Vector3(10f, 0f, 0f);
 		FadeLightTrap lampOn = Make<FadeLightTrap>("Lamp");

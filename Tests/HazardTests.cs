@@ -35,7 +35,7 @@ public abstract class CombatLevelTest : LevelPlayTest, IDisposable
 	protected static T Enemy<T>(string name, Vector3 at) where T : EnemyScript
 	{
 		T enemy = Put<T>(name, at, null, typeof(CharacterController), typeof(Animator), typeof(NavMeshAgent));
-		enemy.gameObject.layer = 11;
+		enemy.gameObject.layer = (int)WardenLayers.Enemy;
 		enemy.GetComponent<CharacterController>().center = Vector3.up;
 		Put<WHeadHeight>("Head", Vector3.up * 1.6f, enemy);
 		return enemy;
@@ -135,7 +135,7 @@ public class HazardTests : CombatLevelTest
 			blades.alwaysKnockBack = blades.GetComponent<Rigidbody>().isKinematic = true;
 			blades.hitEnemies = false;
 			shell = Solid<HurtableBlock>("Shell", new Vector3(0f, 1f, 30f));
-			shell.gameObject.layer = 13;
+			shell.gameObject.layer = (int)WardenLayers.EnemyBlock;
 			beetle = Enemy<RhinoBeetleScript>("Beetle", new Vector3(0f, 0f, 31f));
 			beetle.stats.flysBackOnHurt = true;
 		});

@@ -17,7 +17,7 @@ public class PlayerCombatTests : PlayerTest
 		Engine.Build(() =>
 		{
 			GameObject go = global::Make.Object(null, "TrainingStatue", typeof(TrainingStatue), typeof(Animator), typeof(NavMeshObstacle), typeof(SoapboxManager), typeof(BoxCollider));
-			go.layer = 11;
+			go.layer = (int)WardenLayers.Enemy;
 			go.transform.position = position;
 			global::Make.Object(go.transform, "Unlit");
 			global::Make.Object(go.transform, "Lit");

@@ -47,7 +47,7 @@ public abstract class PlayerTest : GameTest
 		Engine.Build(() =>
 		{
 			block = global::Make.Object(null, name, typeof(BoxCollider));
-			block.layer = 10;
+			block.layer = (int)WardenLayers.LevelStatic;
 			block.transform.position = position;
 			block.transform.localScale = size;
 		});

@@ -47,7 +47,7 @@ public class PlayerWorldTests : GameTest
 		Engine.RunFor(0.5f);
 		Assert.Equal(CamRig.States.firstperson, CamRig.instance.state);
 		Assert.Equal(Player.States.inactive, player.state);
-		Assert.Equal(0, cam.cullingMask & (1 << 9));
+		Assert.Equal(0, cam.cullingMask & (1 << (int)WardenLayers.Player));
 		Assert.True(cam.fieldOfView > 65f);
 		Assert.Equal(player.head.pos.y, cam.transform.position.y, 2);
 		Rewired.HostInput.SetAxis("CamX", 1f);
@@ -127,7 +127,7 @@ public class PlayerWorldTests : GameTest
 		Engine.Run(2);
 		Assert.Same(player.locators.hat, hat.transform.parent);
 		Assert.Equal(Vector3.zero, hat.transform.localPosition);
-		Assert.Equal(9, hat.gameObject.layer);
+		Assert.Equal((int)WardenLayers.Player, hat.gameObject.layer);
 		Assert.True(hat.GetComponent<Rigidbody>().isKinematic);
 		Assert.False(hat.GetComponent<SphereCollider>().enabled);
 		Assert.False(player.fullHairObj.activeSelf);
@@ -210,7 +210,7 @@ public class PlayerWorldTests : GameTest
 		Engine.Build(() =>
 		{
 			GameObject ledge = global::Make.Object(null, "Ledge", typeof(BoxCollider));
-			ledge.layer = 10;
+			ledge.layer = (int)WardenLayers.LevelStatic;
 			ledge.transform.position = new Vector3(0f, 9.5f, 0f);
 			ledge.transform.localScale = new Vector3(4f, 1f, 4f);
 			pot = global::Make.Object<FireFunnelPot>(null, "FirePot");

@@ -8,7 +8,7 @@ public abstract class TrapTest : GameTest
 	protected static CharacterController MakePlayer(Vector3 at)
 	{
 		CharacterController player = Make<CharacterController>("Player");
-		player.gameObject.layer = 9;
+		player.gameObject.layer = (int)WardenLayers.Player;
 		player.tag = "Player";
 		player.transform.position = at;
 		return player;

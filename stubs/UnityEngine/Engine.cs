@@ -158,7 +158,7 @@ namespace UnityEngine
 		/// </summary>
 		public static T BuildAsset<T>(Func<T> build)
 		{
-			bool was = buildingAsset;
+			bool wasBuildingAsset = buildingAsset;
 			buildingAsset = true;
 			try
 			{
@@ -166,7 +166,7 @@ namespace UnityEngine
 			}
 			finally
 			{
-				buildingAsset = was;
+				buildingAsset = wasBuildingAsset;
 			}
 		}
 

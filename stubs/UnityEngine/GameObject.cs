@@ -20,7 +20,7 @@ namespace UnityEngine
 		[NonSerialized] internal readonly List<Component> components = new List<Component>();
 		[NonSerialized] internal Scene scene;
 		[NonSerialized] internal bool isAsset;
-		[NonSerialized] bool self = true;
+		[NonSerialized] bool isActiveSelf = true;
 		[NonSerialized] Transform trans;
 
 		public GameObject() : this("New Game Object")
@@ -48,13 +48,13 @@ namespace UnityEngine
 
 		public bool activeSelf
 		{
-			get { return self; }
+			get { return isActiveSelf; }
 		}
 
 		/// <summary>Active itself and under active parents.</summary>
 		public bool activeInHierarchy
 		{
-			get { return self && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); }
+			get { return isActiveSelf && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); }
 		}
 
 		/// <summary>True for objects in a loaded scene, that get the engine's messages.</summary>
@@ -122,11 +122,11 @@ namespace UnityEngine
 		/// </summary>
 		public void SetActive(bool value)
 		{
-			if (self == value)
+			if (isActiveSelf == value)
 				return;
-			bool was = activeInHierarchy;
-			self = value;
-			if (was != activeInHierarchy && !isAsset)
+			bool wasActive = activeInHierarchy;
+			isActiveSelf = value;
+			if (wasActive != activeInHierarchy && !isAsset)
 				Engine.ActivityChanged(this, activeInHierarchy);
 		}
 		#endregion

@@ -47,8 +47,7 @@ namespace UnityEngine
 			object[] args = method.GetParameters().Length == 0 ? null : new object[] { arg };
 			try
 			{
-				object result = method.Invoke(behaviour, args);
-				IEnumerator routine = result as IEnumerator;
+				IEnumerator routine = method.Invoke(behaviour, args) as IEnumerator;
 				if (routine != null)
 					behaviour.StartCoroutine(routine);
 			}

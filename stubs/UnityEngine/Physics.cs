@@ -79,12 +79,12 @@ namespace UnityEngine
 			return OverlapSphere(position, radius, AllLayers, QueryTriggerInteraction.Collide);
 		}
 
-		/// <summary>The colliders in the mask whose box is within the radius; triggers unless q is Ignore (1).</summary>
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask, QueryTriggerInteraction q)
+		/// <summary>The colliders in the mask whose box is within the radius; triggers unless queryTriggerInteraction is Ignore (1).</summary>
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
 		{
 			List<Collider> found = new List<Collider>();
 			foreach (Collider c in Active())
-				if (InMask(c, layerMask) && (!c.isTrigger || (int)q != 1) && (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius)
+				if (InMask(c, layerMask) && (!c.isTrigger || (int)queryTriggerInteraction != 1) && (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius)
 					found.Add(c);
 			return found.ToArray();
 		}

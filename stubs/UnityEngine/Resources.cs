@@ -66,14 +66,14 @@ namespace UnityEngine
 			return root;
 		}
 
-		/// <summary>The player's script assemblies, loaded if need be, with those already loaded.</summary>
+		/// <summary>The component type of that name (full or short) in the player's script assemblies, loaded if need be, or in those already loaded.</summary>
 		static Type FindType(string name)
 		{
-			foreach (string scripts in new[] { "Assembly-CSharp", "Assembly-CSharp-firstpass" })
+			foreach (string assemblyName in new[] { "Assembly-CSharp", "Assembly-CSharp-firstpass" })
 			{
 				try
 				{
-					System.Reflection.Assembly.Load(scripts);
+					System.Reflection.Assembly.Load(assemblyName);
 				}
 				catch (System.IO.IOException)
 				{

@@ -290,7 +290,7 @@ public class CameraTests : GameTest
 		Assert.Equal(1f, curtain.colour.a);
 	}
 
-	/// <summary>A cutscene camera on a two-node path, looking along another, over two seconds.</summary>
+	/// <summary>A cutscene camera on a two-node path, looking along another, over the duration.</summary>
 	static CutsceneCameraTween Cutscene(string name, float duration, params Trap[] trapsOnEnd)
 	{
 		SollaTo move = global::Make.Object<SollaTo>(null, name + "Path");

@@ -55,7 +55,7 @@ public abstract class EnemyTest : LevelPlayTest
 	/// <summary>A hit from the player's weapon, as it reaches the enemy's Hurt.</summary>
 	protected static bool Hit(EnemyScript enemy, int damage, DamageTypes type = DamageTypes.slash)
 	{
-		return ((IHurtable)enemy).Hurt(damage, type, Vector3.forward, true);
+		return enemy.Hurt(damage, type, Vector3.forward, true);
 	}
 
 	protected static HurtEntityTrap HurtTrap(Component victim, int damage)

@@ -206,7 +206,7 @@ public class HazardTests : CombatLevelTest
 		potshot.SendMessage("SpitMortar");
 		Engine.RunFor(1.5f);
 		Assert.Equal(full - 5f, Player.hp);
-		AcornBullet acorn = (Object.Instantiate(Resources.Load<GameObject>("AcornBullet")) as GameObject).GetComponent<AcornBullet>();
+		AcornBullet acorn = Object.Instantiate(Resources.Load<GameObject>("AcornBullet")).GetComponent<AcornBullet>();
 		acorn.Init(grunt.head.transform, grunt);
 		Engine.RunFor(1f);
 		acorn.Shoot(player.head.pos);

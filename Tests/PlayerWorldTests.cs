@@ -11,7 +11,6 @@ using Xunit;
 /// </summary>
 public class PlayerWorldTests : GameTest
 {
-	const string Level = "01-0-IntroSequence";
 	const string NextLevel = "01-1-IntroForest-FireShrine";
 
 	public PlayerWorldTests()

@@ -60,7 +60,7 @@ public class ServiceTests : GameTest
 	[Fact]
 	public void ScreenshotKeysAndRequestsWriteOneDatedPngEach()
 	{
-		Screenshotr shooter = Make<Screenshotr>("Player");
+		Make<Screenshotr>("Player");
 		Engine.Run(1);
 
 		Engine.PressKey(KeyCode.ScrollLock);

@@ -214,7 +214,7 @@ public class XboxSaveTests : SaveTest
 			LevelSave level = new LevelSave();
 			level.convoDictionary["Scout"] = 2;
 			level.movableObjects[5] = new PropMemento();
-			SaveSystem.state.levelSaves["01-0-IntroSequence"] = level;
+			SaveSystem.state.levelSaves[Intro] = level;
 
 			SaveSystem.instance.WriteSave();
 			string json = (string)Call("Serialize");
@@ -225,7 +225,7 @@ public class XboxSaveTests : SaveTest
 			Assert.Equal("1.0", back.version.Trim());
 			Assert.Equal("Hammer", back.weaponLists[WardenForms.Bitt][0].name);
 			Assert.Equal("The Well", back.loreLogs[0].title);
-			Assert.Equal(2, back.levelSaves["01-0-IntroSequence"].convoDictionary["Scout"]);
+			Assert.Equal(2, back.levelSaves[Intro].convoDictionary["Scout"]);
 			Assert.True(back.progressFlags[(int)eProgressFlags.Warden_BittUnlocked]);
 			Assert.Equal(json, (string)Call("Serialize"));
 		}

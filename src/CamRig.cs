@@ -65,8 +65,6 @@ public class CamRig : WardenBehaviour {
 	private float camPitch;
 	private float leashTimer;
 
-	private static Dictionary<string,int> ha;
-
 	void Awake(){
 		Time.timeScale = 1f;
 		

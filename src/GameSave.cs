@@ -40,7 +40,7 @@ public class GameSave {
         uid = UnityEngine.Random.Range (0,Int32.MaxValue); // Note: Int64 is not serializable by FullSerializer
         // The PC reader only loads files whose name starts with saveSystemVersion, so this must
         // match that constant.
-        saveVersion = 1;
+        saveVersion = SaveSystem.saveSystemVersion;
         lastCampfireScene = string.Empty;
         collectables = new List<int>();
         activatedLightObjects = new List<int>();

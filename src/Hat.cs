@@ -30,7 +30,7 @@ public class Hat : Trap {
         gut.enabled = false;
         rb.isKinematic = true;
         rb.useGravity = false;
-        gameObject.layer = 9;
+        gameObject.layer = (int)WardenLayers.Player;
         transform.SetParent(Player.instance.locators.hat);
         transform.localPosition = Vector3.zero;
         transform.localRotation = Quaternion.identity;

@@ -751,7 +751,7 @@ public class Player : WEntity, IAnimPausable, IHurtable
 				}
 
 				// Objects on layer 9 are never targeted.
-				if (tg.gameObject.layer == 9) {
+				if (tg.gameObject.layer == (int)WardenLayers.Player) {
 					continue;
 				}
 				
@@ -950,8 +950,8 @@ public class Player : WEntity, IAnimPausable, IHurtable
 			if (!isDead) {
 				instance.InactiveInit ("animTrigger?", "HardLanding", "idleTime?", 1f);
 			}
-			if (noiseLevel < sprintSpeed) {
-				noiseLevel = sprintSpeed;
+			if (noiseLevel < 13f) {
+				noiseLevel = 13f;
 			}
 		}
 	}
@@ -1018,7 +1018,7 @@ public class Player : WEntity, IAnimPausable, IHurtable
 		} else {
 			// The slide boost scales with current speed. For example, at run speed 8 the boost is
 			// the full rollSpeed of 19, and at 4 it is 9.5.
-			forwardBoost = rollSpeed * (cc.velocity.magnitude / 8f);
+			forwardBoost = rollSpeed * (cc.velocity.magnitude / runSpeed);
 			anim.SetTrigger ("Slide");
 
 			cc.height = cylHeightHalf;
@@ -1074,7 +1074,7 @@ public class Player : WEntity, IAnimPausable, IHurtable
 				Vector3 dodgeVel = dodgeDirPlayerSpace * dodgeCurve.Evaluate (t);
 				vel = new Vector3 (dodgeVel.x, vel.y, dodgeVel.z);
 			} else {
-				// The slide boost decays by about 2 percent per frame at 60 fps.
+				// The slide boost decays by about 3 percent per frame at 60 fps.
 				forwardBoost *= 1f - Time.deltaTime * 2f;
 				SparklerManager.Emit ("DustPuff", pos, 1);
 			}
@@ -1487,7 +1487,7 @@ public class Player : WEntity, IAnimPausable, IHurtable
 		}
 
 		if (climbType != ClimbType.ledge) {
-			vel.y = CKExtensionMethods.Step (vel.y, inputVel.y * 2f, 3f);
+			vel.y = CKExtensionMethods.Step (vel.y, inputVel.y * climbSpeed, 3f);
 
 			// Vertical motion stops wherever the probe at the next position finds no grab zone, so
 			// the player cannot climb off the sides or the bottom.
@@ -1495,19 +1495,19 @@ public class Player : WEntity, IAnimPausable, IHurtable
 				vel.y = 0f;
 			}
 
-			anim.SetFloat ("ZScale", vel.y / 2f, 0.1f, Time.deltaTime);
+			anim.SetFloat ("ZScale", vel.y / climbSpeed, 0.1f, Time.deltaTime);
 		}
 		
 		if (climbType != ClimbType.ladder) {
-			vel.x = CKExtensionMethods.Step (vel.x, inputVel.x * 2f, 3f);
+			vel.x = CKExtensionMethods.Step (vel.x, inputVel.x * climbSpeed, 3f);
 			
-			// The sideways probe looks climbDelay (0.6 m) ahead in the direction of travel.
-			float sideToSide = Mathf.Sign (vel.x) * climbDelay;
+			// The sideways probe looks 0.6 m ahead in the direction of travel.
+			float sideToSide = Mathf.Sign (vel.x) * 0.6f;
 			if (!CheckGrab(0f, sideToSide)) {
 				vel.x = 0f;
 			}
 			
-			anim.SetFloat ("XScale", vel.x / 2f, 0.1f, Time.deltaTime);
+			anim.SetFloat ("XScale", vel.x / climbSpeed, 0.1f, Time.deltaTime);
 		}
 
 		if (canJump && WardenBehaviour.rewired.GetButtonDown("Jump")) {
@@ -1773,7 +1773,7 @@ public class Player : WEntity, IAnimPausable, IHurtable
 	{
 		switch (other.gameObject.tag) {
 		case "Entities/Weapon":
-			if (other.gameObject.layer == 0) {
+			if (other.gameObject.layer == (int)WardenLayers.Collectible) {
 				weaponPickup = other.gameObject.GetComponent<NewWeapon>();
 			}
 			break;
@@ -2017,8 +2017,8 @@ public class Player : WEntity, IAnimPausable, IHurtable
 		if (Vector3.Angle (groundNormal, transform.up) > cc.slopeLimit) {
 			// On surfaces steeper than the controller's slope limit, slide speed builds downhill
 			// and is clamped to 10. On walkable ground it decays back to zero.
-			slopeVel += new Vector3 (groundNormal.x, -groundNormal.y.Abs (), groundNormal.z) * Time.deltaTime * stunCooldown;
-			slopeVel = Vector3.ClampMagnitude (slopeVel, stunCooldown);
+			slopeVel += new Vector3 (groundNormal.x, -groundNormal.y.Abs (), groundNormal.z) * Time.deltaTime * 10f;
+			slopeVel = Vector3.ClampMagnitude (slopeVel, 10f);
 		} else if (slopeVel.magnitude > 0f) {
 			slopeVel = slopeVel.Step (Vector3.zero, Time.deltaTime * (slopeVel.magnitude + 20f));
 		}
@@ -2165,7 +2165,7 @@ public class Player : WEntity, IAnimPausable, IHurtable
 			foreach (EnemyScript enemy in EnemyScript.enemies) {
 				if (!enemy.isDead && enemy.targetable && Vector3.Distance (pos, enemy.pos) < maxTargetDist) {
 					if (enemy.target == instance) {
-						threatLevel += stunCooldown * enemy.stats.threatMultiplier;
+						threatLevel += 10f * enemy.stats.threatMultiplier;
 					} else if (enemy.target != null) {
 						threatLevel += 5f * enemy.stats.threatMultiplier;
 					} else if (isTargeting && target == enemy) {
@@ -3093,11 +3093,9 @@ public class Player : WEntity, IAnimPausable, IHurtable
 			return;
 		}
 
-		NewWeapon wep;
 		NewWeapon[] wepsOnLoc = loc.GetComponentsInChildren<NewWeapon> ();
 		for (int i = 0; i < wepsOnLoc.Length; ++i) {
-			wep = wepsOnLoc [i];
-			wep.Show ();
+			wepsOnLoc [i].Show ();
 			return;
 		}
 	}

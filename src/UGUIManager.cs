@@ -139,9 +139,9 @@ public class UGUIManager : MonoBehaviour
 		}
 
 		/// <summary>Turns the glow to the d-pad direction at the angle.</summary>
-		public void ShowGlow(float index)
+		public void ShowGlow(float angle)
 		{
-			glow.localEulerAngles = new Vector3(0f, 0f, index);
+			glow.localEulerAngles = new Vector3(0f, 0f, angle);
 		}
 
 		/// <summary>One d-pad icon: its animator, its image and the mask that shows its wear.</summary>

@@ -29,7 +29,7 @@ public class ObjectivesManager : MonoBehaviour
         {
             Objective objective = ObjectiveTrap.GetObjective(v);
             // A levelSet of 0 marks an objective as global.
-            if ((int)objective.levelSet == 0)
+            if (objective.levelSet == eLevelSet.GLOBAL)
             {
                 output += "\n- ";
                 // Completed objectives are wrapped in TextMesh Pro strikethrough tags.

@@ -68,7 +68,7 @@ public class AcornBullet : WardenBehaviour {
         rb.isKinematic = rb.useGravity = false;
         // Force of 1100 along the aim, plus a random offset of at most one unit.
         rb.AddForce (transform.forward * 1100 + UnityEngine.Random.insideUnitSphere);
-        Destroy (this.gameObject, 10);
+        Destroy (this.gameObject, maxLifetime);
     }
 
     /// <summary>

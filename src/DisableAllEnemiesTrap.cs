@@ -8,10 +8,10 @@ public class DisableAllEnemiesTrap : Trap
         base.Activate();
         // Copies the enemy list first, since deactivating an enemy may change EnemyScript.enemies
         // during the loop.
-        List<WEntity> entitiesToHighlight = new List<WEntity>();
-        entitiesToHighlight.AddRange(EnemyScript.enemies);
-        foreach (WEntity tHighlight in entitiesToHighlight) 
-            tHighlight.gameObject.SetActive(false);
-        entitiesToHighlight.Clear();
+        List<WEntity> enemiesToDisable = new List<WEntity>();
+        enemiesToDisable.AddRange(EnemyScript.enemies);
+        foreach (WEntity enemy in enemiesToDisable) 
+            enemy.gameObject.SetActive(false);
+        enemiesToDisable.Clear();
     }
 }

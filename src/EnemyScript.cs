@@ -291,9 +291,9 @@ public abstract class EnemyScript : WEntity, IAnimPausable, IHurtable
 
         // Nested EnemyScripts are parts of this enemy and must not be picked as targets
         // themselves.
-        foreach (var componentInChild in GetComponentsInChildren<EnemyScript>())
-            if (componentInChild.transform != transform)
-                componentInChild.targetable = false;
+        foreach (var childEnemy in GetComponentsInChildren<EnemyScript>())
+            if (childEnemy.transform != transform)
+                childEnemy.targetable = false;
             
         
         visionMask = LayerMask.GetMask("Level/LevelGeom");
@@ -1087,9 +1087,7 @@ public abstract class EnemyScript : WEntity, IAnimPausable, IHurtable
 
     protected float AngleToTarget()
     {
-        float angle = Vector3.Angle(fwd, VectorToTarget());
-        
-        return angle;
+        return Vector3.Angle(fwd, VectorToTarget());
     }
 
     protected float SignedAngleToTarget()
@@ -1106,9 +1104,7 @@ public abstract class EnemyScript : WEntity, IAnimPausable, IHurtable
     {
         Vector3 localPos = transform.InverseTransformPoint(target.pos);
         // Radians, positive to the right in local space.
-        float angle = Mathf.Atan2(localPos.x, localPos.z);
-        
-        return angle;
+        return Mathf.Atan2(localPos.x, localPos.z);
     }
 
     protected Ray VisionRayToTarget()

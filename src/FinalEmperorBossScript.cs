@@ -462,7 +462,7 @@ public class FinalEmperorBossScript : BaseFinalBossScript, IHurtable
         yield return new WaitForSeconds(1.05f);
         SolriVia.SparklerManager.Emit("ArcWave-CircularAttack", pos);
         sound.Play("BigAirSlash");
-        // The remaining 0.45 seconds of the 1.05 second animation.
+        // The remaining 0.45 seconds of the animation.
         yield return new WaitForSeconds(1.05f - 0.6f);
         yield return new WaitForSeconds(2f);
     }
@@ -641,8 +641,7 @@ public class FinalEmperorBossScript : BaseFinalBossScript, IHurtable
     private IEnumerator FadeShield(float targetAlpha)
     {
         if (debugThis) Debug.Log("Start fading the shield to " + targetAlpha);
-        Color orgColour = eggShield.GetComponent<Renderer>().material.GetColor("_Tint");
-        Color newColour = orgColour;
+        Color newColour = eggShield.GetComponent<Renderer>().material.GetColor("_Tint");
         float fadeSpeed = 1.5f;
         if (targetAlpha >= 1f)
         {

@@ -15,6 +15,6 @@ public class WeaponPrefabs : MonoBehaviour
 	{
 		// Returns the first prefab whose name contains nameCrumb (case-sensitive), or null when
 		// none matches.
-		return weaponPrefabs.Find(NewWeapon => NewWeapon.name.Contains(nameCrumb));
+		return weaponPrefabs.Find(weapon => weapon.name.Contains(nameCrumb));
 	}
 }

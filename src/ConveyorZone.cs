@@ -14,7 +14,7 @@ public class ConveyorZone : SuperBehaviour {
 			contro.Move(transform.forward*pushSpeed*Time.deltaTime*0.2f);
         } else if (hit.GetComponent<Rigidbody>()) {
             hit.GetComponent<Rigidbody>().MovePosition(hit.GetComponent<Rigidbody>().position + (transform.forward * pushSpeed * Time.fixedDeltaTime));
-		} else if (hit.gameObject.layer != 12 && hit.gameObject.layer != 14) {
+		} else if (hit.gameObject.layer != (int)WardenLayers.WeaponCollide && hit.gameObject.layer != (int)WardenLayers.EnemyWeapon) {
 			hit.transform.Translate(transform.forward*Time.deltaTime*pushSpeed, Space.World);
 		}
 	}

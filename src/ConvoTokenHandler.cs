@@ -5,7 +5,7 @@ using SolriVia;
 public class ConvoTokenHandler : Trap {
 
 	/// <summary>
-	/// Filled lazily on the first claim; Activate fills it itself if no convo has claimed yet.
+	/// Filled lazily on the first claim; Activate looks the convos up itself if no convo has claimed yet.
 	/// </summary>
 	Convo[] convos;
 

@@ -58,9 +58,9 @@ public class DialogueDisplay : MonoBehaviour
 	}
 
 	/// <summary>Hides the box if it still shows the given line (or whatever it shows, given an empty one).</summary>
-	public static void RelinquishDialogue(string name)
+	public static void RelinquishDialogue(string lineToHide)
 	{
-		if (string.IsNullOrEmpty(name) || name == line)
+		if (string.IsNullOrEmpty(lineToHide) || lineToHide == line)
 		{
 			mode = Modes.hidden;
 			nextButtonShown = false;

@@ -97,7 +97,7 @@ public class ElevatorTrap : Trap
         // restarting.
         StopAllCoroutines();
 
-        // Moving up or resting at the bottom rises; anything else lowers.
+        // Lowering or resting at the bottom rises; anything else lowers.
         if (state == State.atBottom || state == State.lowering)
             StartCoroutine(Rise());
         else

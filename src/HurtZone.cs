@@ -44,10 +44,10 @@ public class HurtZone : WardenBehaviour {
 		switch (other.gameObject.layer) {
 			// Layer 9 is the player layer; with disableAfterPlayerHit, later player contacts are
 			// ignored but other layers still take hits.
-			case 9: if (ignorePlayerCollisions) return; if(disableAfterPlayerHit) ignorePlayerCollisions = true; break;
+			case (int)WardenLayers.Player: if (ignorePlayerCollisions) return; if(disableAfterPlayerHit) ignorePlayerCollisions = true; break;
 			case 15: if (!hitLevelGeo) return; break;
 			case 4: if (!hitWater) return; break;
-			case 13: if (!hitEnemies) return; break;
+			case (int)WardenLayers.EnemyBlock: if (!hitEnemies) return; break;
 		}
 
 		// The flash appears at the point on the target's bounds closest to this zone.

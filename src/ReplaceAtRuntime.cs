@@ -6,7 +6,7 @@ public class ReplaceAtRuntime : MonoBehaviour
 
 	void Awake () 
 	{
-		GameObject temp = (GameObject)Instantiate(replaceWith);
+		GameObject temp = Instantiate(replaceWith);
 		// The replacement keeps its local placement under the same parent, with scale forced to
 		// one.
 		temp.transform.SetParent(transform.parent,false);

@@ -36,7 +36,7 @@ public class StickShiftLever : Trap {
         var stickAnim = GetComponent<Animator>();
 
         var inputVel = Vector3.zero;
-        var lastFramePos = Vector3.zero;
+        var lastFrameInput = Vector3.zero;
         var playerPos = Player.instance.pos;
 
         Player.instance.InactiveInit("animTrigger?", "ShiftStick");
@@ -92,11 +92,11 @@ public class StickShiftLever : Trap {
 
             // The lever sound plays only on a sharp change of input between frames, not
             // continuously.
-            if (Vector3.Distance(inputVel, lastFramePos) > 0.3f && sound)
+            if (Vector3.Distance(inputVel, lastFrameInput) > 0.3f && sound)
             {
                 sound.Play("Lever");
             }
-            lastFramePos = inputVel;
+            lastFrameInput = inputVel;
             yield return null;
         }
 

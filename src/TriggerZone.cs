@@ -11,7 +11,7 @@ public class TriggerZone : TrapTrigger {
     public bool debugThis;
 
     [Tooltip("Layer 9 = player layer")]
-    public int triggerableLayer = 9;
+    public int triggerableLayer = (int)WardenLayers.Player;
 
     void Reset() {
         // Puts a newly added zone on layer 24 by default.

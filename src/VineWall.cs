@@ -12,7 +12,7 @@ public class VineWall : MonoBehaviour {
     }
 	
 	void OnTriggerEnter(Collider hit) {
-        if(hit.gameObject.layer == 12) {
+        if(hit.gameObject.layer == (int)WardenLayers.WeaponCollide) {
             Hurt();
         }
     }

@@ -38,8 +38,8 @@ public class GameSave {
 
     public GameSave() {
         uid = UnityEngine.Random.Range (0,Int32.MaxValue); // Note: Int64 is not serializable by FullSerializer
-        // The PC reader only loads files whose name starts with saveSystemVersion, so this must
-        // match that constant.
+        // The PC reader only loads files whose name starts with saveSystemVersion, so this takes
+        // that constant.
         saveVersion = SaveSystem.saveSystemVersion;
         lastCampfireScene = string.Empty;
         collectables = new List<int>();
